@@ -1,0 +1,8 @@
+using TELTATRA.BusinessCore.ServiceBases;
+
+namespace TELTATRA.Dispatcher.Runtime
+{
+    public class RequestStatus : ModuleState
+    {
+    }
+}

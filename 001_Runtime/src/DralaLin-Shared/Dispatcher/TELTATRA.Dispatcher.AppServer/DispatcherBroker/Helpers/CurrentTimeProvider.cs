@@ -1,0 +1,13 @@
+using System;
+
+
+namespace TELTATRA.Dispatcher.Runtime.Helpers
+{
+    internal class CurrentTimeProvider : ICurrentTimeProvider
+    {
+        public DateTime GetCurrentTime()
+        {
+            return DateTime.Now;
+        }
+    }
+}
