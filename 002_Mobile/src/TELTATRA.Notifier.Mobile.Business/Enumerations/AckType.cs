@@ -9,6 +9,8 @@ namespace TELTATRA.Notifier.Mobile.Business.Enumerations
 		[Description("ACK is not allowed")]
 		DoNotAllow = 0,
 		[Description("ACK with Password")]
-		Allow = 2
+		Allow = 2,
+		None = DoNotAllow,
+		CloseOut = Allow
 	}
 }

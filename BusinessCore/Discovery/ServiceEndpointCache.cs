@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+using System.ServiceModel;
+using System.ServiceModel.Configuration;
+using TELTATRA.BusinessCore.MessageData;
+
+namespace TELTATRA.BusinessCore.Discovery
+{
+    /// <summary>
+    /// The other modules' endpoints: the client endpoints of the configuration. An endpoint's name is its module type
+    /// (<c>Email</c>, <c>Dispatcher</c>, …), with <c>#2</c>, <c>#3</c> for further instances.
+    /// </summary>
+    public class ServiceEndpointCache
+    {
+        private List<ChannelEndpointElement> _endpoints;
+
+        public static ServiceEndpointCache Singleton { get; } = new ServiceEndpointCache();
+
+        /// <summary>
+        /// Reads the endpoints again from the configuration file.
+        /// </summary>
+        public void Refresh()
+        {
+            ConfigurationManager.RefreshSection("system.serviceModel/client");
+            var section = (ClientSection)ConfigurationManager.GetSection("system.serviceModel/client");
+            _endpoints = section?.Endpoints.Cast<ChannelEndpointElement>().ToList() ?? new List<ChannelEndpointElement>();
+        }
+
+        /// <summary>
+        /// The names of the endpoints of <paramref name="contract"/> (of any contract when it is null) whose module type is the one of
+        /// <paramref name="moduleInformation"/> (any when it is empty).
+        /// </summary>
+        public IList<string> GetEndpointNames(Type contract, ModuleInformation moduleInformation) =>
+            Endpoints(contract, moduleInformation).Select(e => e.Name).ToList();
+
+        public IList<Uri> GetAddresses(Type contract, ModuleInformation moduleInformation) =>
+            Endpoints(contract, moduleInformation).Select(e => e.Address).ToList();
+
+        private IEnumerable<ChannelEndpointElement> Endpoints(Type contract, ModuleInformation moduleInformation)
+        {
+            if (_endpoints == null)
+                Refresh();
+            var contractName = contract == null ? null : contract.GetCustomAttribute<ServiceContractAttribute>()?.ConfigurationName ?? contract.FullName;
+            var moduleType = moduleInformation?.ModuleType ?? string.Empty;
+            return _endpoints.Where(e => (contractName == null || e.Contract == contractName) &&
+                                         (moduleType.Length == 0 || e.Name == moduleType || e.Name.StartsWith(moduleType + "#", StringComparison.Ordinal)));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using TELTATRA.BusinessCore.Enumerations;
+using TELTATRA.BusinessCore.Helpers;
+
+namespace TELTATRA.Dispatcher.Business
+{
+    /// <summary>
+    /// Names the Dispatcher module.
+    /// </summary>
+    public static class ModuleInfo
+    {
+        public const string ModuleType = "Dispatcher";
+
+        public const ModuleGroupType ModuleGroupType = BusinessCore.Enumerations.ModuleGroupType.Dispatcher;
+
+        public static string System => ModuleInfoHelper.GetLogicalSystemName();
+
+        public static string PeerGroup => ModuleInfoHelper.GetPeerGroupName(ModuleType);
+    }
+}
