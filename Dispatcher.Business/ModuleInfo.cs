@@ -1,5 +1,7 @@
+using TELTATRA.BusinessCore.Data;
 using TELTATRA.BusinessCore.Enumerations;
 using TELTATRA.BusinessCore.Helpers;
+using TELTATRA.Dispatcher.Business.Resources;
 
 namespace TELTATRA.Dispatcher.Business
 {
@@ -15,5 +17,9 @@ namespace TELTATRA.Dispatcher.Business
         public static string System => ModuleInfoHelper.GetLogicalSystemName();
 
         public static string PeerGroup => ModuleInfoHelper.GetPeerGroupName(ModuleType);
+
+        public static readonly string DalFactoryType = typeof(DataStore).FullName;
+
+        public static string ModuleFriendlyName => DispatcherStringResources.ModuleInfo_ModuleFriendlyName;
     }
 }

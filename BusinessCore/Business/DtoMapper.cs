@@ -36,12 +36,12 @@ namespace TELTATRA.BusinessCore.Business
     /// <summary>
     /// Moves values between business objects and DTOs by property name, and finds a business type's DTOs in the data store.
     /// </summary>
-    internal static class DtoMapper
+    public static class DtoMapper
     {
         /// <summary>
         /// The DTO type of a business type: its name without a leading "Light" and a trailing "Edit" or "View", then "Dto".
         /// </summary>
-        public static Type DtoTypeOf(Type businessType)
+        internal static Type DtoTypeOf(Type businessType)
         {
             var name = businessType.Name;
             if (name.StartsWith("Light", StringComparison.Ordinal))
@@ -55,17 +55,17 @@ namespace TELTATRA.BusinessCore.Business
                 ?? throw new InvalidOperationException($"No DTO is declared for {businessType.Name}.");
         }
 
-        public static List<DtoBase> Stored(Type businessType) => DataStore.Singleton.FetchAll(DtoTypeOf(businessType));
+        internal static List<DtoBase> Stored(Type businessType) => DataStore.Singleton.FetchAll(DtoTypeOf(businessType));
 
-        public static DtoBase Fetch(Type businessType, Guid id) => DataStore.Singleton.Fetch(DtoTypeOf(businessType), id);
+        internal static DtoBase Fetch(Type businessType, Guid id) => DataStore.Singleton.Fetch(DtoTypeOf(businessType), id);
 
-        public static IEnumerable<DtoBase> Search<T>(SearchCriteria<T> criteria) =>
+        internal static IEnumerable<DtoBase> Search<T>(SearchCriteria<T> criteria) =>
             DataStore.Singleton.FetchAll(DtoTypeOf(typeof(T))).Where(criteria.Matches);
 
         /// <summary>
         /// Loads each managed property of <paramref name="target"/> from the DTO member of its name, then lets the target load the properties the DTO lacks.
         /// </summary>
-        public static async Task Load(IDtoObject target, object dto)
+        internal static async Task Load(IDtoObject target, object dto)
         {
             var skipped = new Dictionary<string, object>();
             foreach (var property in PropertyInfoManager.GetRegisteredProperties(target.GetType()))
@@ -82,7 +82,7 @@ namespace TELTATRA.BusinessCore.Business
         /// <summary>
         /// A DTO of <paramref name="source"/>: each DTO member takes the public property of its name.
         /// </summary>
-        public static DtoBase ToDto(object source)
+        internal static DtoBase ToDto(object source)
         {
             var dto = (DtoBase)Activator.CreateInstance(DtoTypeOf(source.GetType()));
             foreach (var member in dto.GetType().GetProperties().Where(m => m.CanWrite))

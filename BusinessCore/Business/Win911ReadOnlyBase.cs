@@ -27,6 +27,8 @@ namespace TELTATRA.BusinessCore.Business
 
         protected T This => (T)this;
 
+        private bool Loaded { get; set; }
+
         #region Factory Methods
 
         /// <summary>
@@ -52,7 +54,7 @@ namespace TELTATRA.BusinessCore.Business
                 await load(target);
                 return target;
             });
-            return result.Succeeded && result.Result.IsEmpty ? new GenericResult<T>(false, $"No {typeof(T).Name} was found.") : result;
+            return result.Succeeded && !result.Result.Loaded ? new GenericResult<T>(false, $"No {typeof(T).Name} was found.") : result;
         }
 
         #endregion
@@ -75,7 +77,11 @@ namespace TELTATRA.BusinessCore.Business
 
         protected static Task LoadFromDto(object dto, T target) => target.DoLoadFromDto(dto);
 
-        protected Task DoLoadFromDto(object dto) => DtoMapper.Load(this, dto);
+        protected async Task DoLoadFromDto(object dto)
+        {
+            await DtoMapper.Load(this, dto);
+            Loaded = true;
+        }
 
         /// <summary>
         /// Loads the properties that the DTO has no member for; <paramref name="skipped"/> holds their names.

@@ -27,6 +27,7 @@ namespace TELTATRA.BusinessCore.DTOs
     [DataContract(Namespace = Namespace)]
     public class ScheduleDto : DtoBase
     {
+        [DataMember] public System.Collections.Generic.List<AppointmentDto> AppointmentCollection { get; set; }
         [DataMember] public string Description { get; set; }
         [DataMember] public string Name { get; set; }
     }
@@ -73,21 +74,18 @@ namespace TELTATRA.BusinessCore.DTOs
 {
     /// <summary>A Mobile connection.</summary>
     [DataContract(Namespace = Namespace)]
-    public class ConnectionDto : DtoBase
+    public class ConnectionDto : GeneralConnectionDto
     {
         [DataMember] public int AckType { get; set; }
         [DataMember] public string AckOption { get; set; }
         [DataMember] public string AlarmSound { get; set; }
         [DataMember] public string ChatSound { get; set; }
-        [DataMember] public Guid ContactId { get; set; }
         [DataMember] public string Description { get; set; }
         [DataMember] public DateTime DoNotDisturbExpiration { get; set; }
         [DataMember] public string EmailAddress { get; set; }
         [DataMember] public bool IsEnable { get; set; }
         [DataMember] public bool IsNewlyAdded { get; set; }
-        [DataMember] public string Name { get; set; }
         [DataMember] public string ReportSound { get; set; }
-        [DataMember] public Guid Schedule { get; set; }
     }
 
     /// <summary>A connection's role.</summary>

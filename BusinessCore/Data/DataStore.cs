@@ -17,10 +17,24 @@ namespace TELTATRA.BusinessCore.Data
     {
         private static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(DataFile));
         private readonly object _sync = new object();
+        private readonly string _fileSetting;
+        private readonly string _defaultFile;
 
-        public static DataStore Singleton { get; } = new DataStore();
+        /// <summary>
+        /// A store whose file path is in the appSetting <paramref name="fileSetting"/>, else <paramref name="defaultFile"/>.
+        /// </summary>
+        public DataStore(string fileSetting, string defaultFile)
+        {
+            _fileSetting = fileSetting;
+            _defaultFile = defaultFile;
+        }
 
-        public string FilePath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["DataFile"] ?? "Data.xml");
+        /// <summary>
+        /// The module's configuration, in the file of the appSetting <c>DataFile</c>.
+        /// </summary>
+        public static DataStore Singleton { get; } = new DataStore("DataFile", "Data.xml");
+
+        public string FilePath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings[_fileSetting] ?? _defaultFile);
 
         public List<DtoBase> FetchAll(Type dtoType)
         {

@@ -60,6 +60,15 @@ namespace TELTATRA.BusinessCore.Discovery
         public static Task<GenericResult> TryInvokeAllAsync(Func<TClient, Task> func, ModuleInformation moduleInformation) =>
             InvokeAll(EndpointNames(moduleInformation), func, moduleInformation);
 
+        /// <summary>
+        /// Calls every endpoint but this process's own; succeeds when all answer (and when there is none).
+        /// </summary>
+        public static async Task<GenericResult> TryInvokeAllPeersAsync(Func<TClient, Task> func, ModuleInformation moduleInformation)
+        {
+            var peers = ServiceEndpointCache.Singleton.GetEndpointNames(typeof(TInterface), moduleInformation, excludeLocal: true).ToArray();
+            return peers.Length == 0 ? new GenericResult(true) : await InvokeAll(peers, func, moduleInformation);
+        }
+
         private static async Task<GenericResult> InvokeAll(string[] names, Func<TClient, Task> func, ModuleInformation moduleInformation)
         {
             if (names.Length == 0)

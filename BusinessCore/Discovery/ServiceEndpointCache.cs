@@ -20,6 +20,11 @@ namespace TELTATRA.BusinessCore.Discovery
         public static ServiceEndpointCache Singleton { get; } = new ServiceEndpointCache();
 
         /// <summary>
+        /// The addresses this process's own services listen on.
+        /// </summary>
+        public ICollection<Uri> LocalAddresses { get; } = new HashSet<Uri>();
+
+        /// <summary>
         /// Reads the endpoints again from the configuration file.
         /// </summary>
         public void Refresh()
@@ -31,13 +36,18 @@ namespace TELTATRA.BusinessCore.Discovery
 
         /// <summary>
         /// The names of the endpoints of <paramref name="contract"/> (of any contract when it is null) whose module type is the one of
-        /// <paramref name="moduleInformation"/> (any when it is empty).
+        /// <paramref name="moduleInformation"/> (any when it is empty), this process's own left out when <paramref name="excludeLocal"/>.
         /// </summary>
-        public IList<string> GetEndpointNames(Type contract, ModuleInformation moduleInformation) =>
-            Endpoints(contract, moduleInformation).Select(e => e.Name).ToList();
+        public IList<string> GetEndpointNames(Type contract, ModuleInformation moduleInformation, bool excludeLocal = false) =>
+            Endpoints(contract, moduleInformation).Where(e => !excludeLocal || !IsLocal(e.Address)).Select(e => e.Name).ToList();
 
         public IList<Uri> GetAddresses(Type contract, ModuleInformation moduleInformation) =>
             Endpoints(contract, moduleInformation).Select(e => e.Address).ToList();
+
+        /// <summary>
+        /// Whether <paramref name="address"/> is served by this process: one of its services listens on the same port.
+        /// </summary>
+        public bool IsLocal(Uri address) => LocalAddresses.Any(a => a.Port == address.Port && a.Scheme == address.Scheme);
 
         private IEnumerable<ChannelEndpointElement> Endpoints(Type contract, ModuleInformation moduleInformation)
         {

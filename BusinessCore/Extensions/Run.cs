@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using System.Threading.Tasks;
 using TELTATRA.BusinessCore.Helpers;
 using TELTATRA.BusinessCore.MessageData;
@@ -10,6 +12,45 @@ namespace TELTATRA.BusinessCore.Extensions
     /// </summary>
     public static class Run
     {
+        private static readonly ConcurrentDictionary<Guid, CancellationTokenSource> Delayed = new ConcurrentDictionary<Guid, CancellationTokenSource>();
+
+        /// <summary>
+        /// How long <see cref="BackgroundAfterDelay"/> waits for further calls with the same key.
+        /// </summary>
+        public static TimeSpan Delay { get; set; } = TimeSpan.FromSeconds(2);
+
+        /// <summary>
+        /// Starts <paramref name="action"/> on the thread pool; an exception is logged.
+        /// </summary>
+        public static void Background(Action action) => Background(() =>
+        {
+            action();
+            return Task.CompletedTask;
+        });
+
+        /// <summary>
+        /// Runs <paramref name="action"/> once <see cref="Delay"/> has passed without another call for the same <paramref name="key"/>.
+        /// </summary>
+        public static async Task BackgroundAfterDelay(Func<Task> action, Guid key)
+        {
+            var cancellation = new CancellationTokenSource();
+            Delayed.AddOrUpdate(key, cancellation, (k, previous) =>
+            {
+                previous.Cancel();
+                return cancellation;
+            });
+            try
+            {
+                await Task.Delay(Delay, cancellation.Token);
+            }
+            catch (TaskCanceledException)
+            {
+                return;
+            }
+            Delayed.TryRemove(key, out _);
+            Background(action);
+        }
+
         /// <summary>
         /// Starts <paramref name="action"/> on the thread pool; an exception is logged.
         /// </summary>

@@ -28,6 +28,11 @@ namespace TELTATRA.BusinessCore.Helpers
         /// The schedule that is always on duty.
         /// </summary>
         public static Guid ScheduleAlways { get; } = new Guid("00000000-0000-0000-0001-000000000001");
+
+        /// <summary>
+        /// The notification policy that notifies all contacts; it serves alarms whose policy is unknown.
+        /// </summary>
+        public static Guid NotificationPolicyNotifyAllContacts { get; } = new Guid("00000000-0000-0000-0002-000000000001");
     }
 
     // The `using static TELTATRA.BusinessCore.Helpers.Security;` of 002's files needs this type; none of its members is called there.

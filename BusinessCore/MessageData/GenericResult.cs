@@ -7,6 +7,7 @@ namespace TELTATRA.BusinessCore.MessageData
     /// Outcome of an operation: whether it succeeded and, when not, why.
     /// </summary>
     [DataContract(Namespace = "TELTATRA.BusinessCore.MessageData")]
+    [KnownType(typeof(NotificationResult))]
     public class GenericResult
     {
         public GenericResult()

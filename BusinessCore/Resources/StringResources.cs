@@ -21,6 +21,8 @@ namespace TELTATRA.BusinessCore.Resources
 
         public static string Error_ValueMustBeUnique => ResourceManager.GetString(nameof(Error_ValueMustBeUnique), Culture);
 
+        public static string Feature_AlarmAcknowledgement => ResourceManager.GetString(nameof(Feature_AlarmAcknowledgement), Culture);
+
         public static string Label_BackgroundColor => ResourceManager.GetString(nameof(Label_BackgroundColor), Culture);
 
         public static string Label_Contact => ResourceManager.GetString(nameof(Label_Contact), Culture);
@@ -33,10 +35,18 @@ namespace TELTATRA.BusinessCore.Resources
 
         public static string Label_Schedule => ResourceManager.GetString(nameof(Label_Schedule), Culture);
 
+        public static string Message_ModuleFeatureNotLicensed => ResourceManager.GetString(nameof(Message_ModuleFeatureNotLicensed), Culture);
+
+        public static string Message_ModuleFeatureNotLicensedGE => ResourceManager.GetString(nameof(Message_ModuleFeatureNotLicensedGE), Culture);
+
+        public static string Message_ModuleFeatureNotLicensedWonderware => ResourceManager.GetString(nameof(Message_ModuleFeatureNotLicensedWonderware), Culture);
+
         public static string Message_NotLicensed => ResourceManager.GetString(nameof(Message_NotLicensed), Culture);
 
         public static string Message_ObjectLimitExceeded => ResourceManager.GetString(nameof(Message_ObjectLimitExceeded), Culture);
 
         public static string Message_RedundancyNotLicensed => ResourceManager.GetString(nameof(Message_RedundancyNotLicensed), Culture);
+
+        public static string NotifierLogginFormat => ResourceManager.GetString(nameof(NotifierLogginFormat), Culture);
     }
 }

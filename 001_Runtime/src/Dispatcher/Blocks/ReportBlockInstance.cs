@@ -10,7 +10,6 @@ using TELTATRA.Dispatcher.Business.Resources;
 using TELTATRA.Dispatcher.Business.Tactic.Blocks;
 using TELTATRA.Dispatcher.Runtime.Helpers;
 using TELTATRA.Dispatcher.Runtime.Proxies;
-using TELTATRA.Dispatcher.Runtime.Proxies.ReporterRuntimeService;
 using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers;
 using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies;
 using TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics;

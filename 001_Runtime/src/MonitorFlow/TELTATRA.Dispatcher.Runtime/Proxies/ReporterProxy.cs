@@ -11,6 +11,7 @@ using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.Dispatcher.Business;
 using TELTATRA.Dispatcher.Runtime.DispatcherRt;
 using TELTATRA.Dispatcher.Runtime.ReportingRuntime;
+using ModuleInfo = TELTATRA.Dispatcher.Business.ModuleInfo;
 
 namespace TELTATRA.Dispatcher.Runtime.Proxies
 {

@@ -4,6 +4,7 @@ using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.Dispatcher.Business;
 using TELTATRA.Dispatcher.Business.Resources;
 using TELTATRA.Dispatcher.Runtime.SourceRuntime;
+using ModuleInfo = TELTATRA.Dispatcher.Business.ModuleInfo;
 
 namespace TELTATRA.Dispatcher.Runtime.Proxies
 {

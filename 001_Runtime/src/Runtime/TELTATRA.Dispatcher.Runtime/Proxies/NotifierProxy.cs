@@ -13,6 +13,7 @@ using TELTATRA.Dispatcher.Business.Resources;
 using TELTATRA.Dispatcher.Log;
 using TELTATRA.Dispatcher.Runtime.DispatcherRt;
 using TELTATRA.Dispatcher.Runtime.NotifierRuntime;
+using ModuleInfo = TELTATRA.Dispatcher.Business.ModuleInfo;
 
 namespace TELTATRA.Dispatcher.Runtime.Proxies
 {

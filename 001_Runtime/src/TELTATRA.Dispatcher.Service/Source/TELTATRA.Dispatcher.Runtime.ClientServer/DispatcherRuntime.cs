@@ -17,7 +17,7 @@ namespace TELTATRA.Dispatcher.Runtime.DispatcherRt {
         {
             if (this.State == System.ServiceModel.CommunicationState.Faulted)
             {
-                TELTATRA.BusinessCore.Helpers.Logger.Log(TELTATRA.BusinessCore.LogType.Error, 0, this.GetType().FullName + " is being disposed of in the faulted state");
+                TELTATRA.BusinessCore.Helpers.Logger.Log(TELTATRA.BusinessCore.Enumerations.LogType.Error, 0, this.GetType().FullName + " is being disposed of in the faulted state");
 
                 this.Abort();
             }

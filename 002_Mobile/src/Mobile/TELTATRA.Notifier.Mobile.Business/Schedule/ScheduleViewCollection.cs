@@ -12,7 +12,7 @@ using TELTATRA.BusinessCore.SearchCriteria;
 using TELTATRA.Dispatcher.Business.Schedule;
 using TELTATRA.Notifier.Mobile.Business.DispatcherService;
 
-namespace TELTATRA.Notifier.Mobile.Business.Schedule
+namespace TELTATRA.Dispatcher.Business.Schedule
 {
     [Serializable]
     public class ScheduleViewCollection : Win911ReadOnlyListBase<ScheduleViewCollection, ScheduleView>

@@ -14,7 +14,7 @@ namespace TELTATRA.Dispatcher.Business.Schedule
     /// </summary>
     /// <remarks>DO NOT RENAME</remarks>
     [Serializable]
-    public class ScheduleView : Win911ReadOnlyBase<ScheduleView>
+    public class ScheduleView : Win911ReadOnlyBase<ScheduleView>, ISchedule
     {
         /// <summary>
         ///     Gets the Schedule ID that denotes the ID of the system-defined "Always" schedule.
@@ -50,6 +50,22 @@ namespace TELTATRA.Dispatcher.Business.Schedule
         ///     Backing field for <see cref="Description"/> property.
         /// </summary>
         public static PropertyInfo<string> DescriptionProperty { get; } = RegisterProperty<string>(c => c.Description);
+
+        /// <summary>
+        ///     Gets the appointments during which the schedule is on duty.
+        /// </summary>
+        public AppointmentViewCollection AppointmentCollection
+        {
+            get => GetProperty(AppointmentCollectionProperty);
+            private set => LoadProperty(AppointmentCollectionProperty, value);
+        }
+
+        /// <summary>
+        ///     Backing field for <see cref="AppointmentCollection"/> property.
+        /// </summary>
+        public static PropertyInfo<AppointmentViewCollection> AppointmentCollectionProperty { get; } = RegisterProperty<AppointmentViewCollection>(c => c.AppointmentCollection);
+
+        System.Collections.Generic.IEnumerable<IAppointment> ISchedule.AppointmentCollection => (System.Collections.Generic.IEnumerable<IAppointment>)AppointmentCollection ?? new IAppointment[0];
 
         #endregion
 

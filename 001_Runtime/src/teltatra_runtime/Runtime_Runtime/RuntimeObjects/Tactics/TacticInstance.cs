@@ -108,7 +108,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
         public TacticInstance(Guid tacticId, string strategyName, Barrier barrier, Action<ConnectionInfo> addNotifiedConnection, RenotificationSynchronizer synchronizer, NotificationFilterCondition notificationFilterCondition)
             : this()
         {
-            _tacticStack.PushTactic(id: tacticId, parentTactic: null);
+            _tacticStack.PushTactic(tacticId, null);
             _strategyInfo.StrategyName = strategyName;
             _strategyInfo.TacticName = _tacticStack.CurrentTactic.Name;
             NotificationFilterCondition = notificationFilterCondition;

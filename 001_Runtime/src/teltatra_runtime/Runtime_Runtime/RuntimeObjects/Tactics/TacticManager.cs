@@ -13,6 +13,7 @@ using TELTATRA.Dispatcher.Runtime.Helpers;
 using TELTATRA.Dispatcher.Runtime.NotifierRuntime;
 using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers;
 using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies;
+using ModuleInfo = TELTATRA.Dispatcher.Business.ModuleInfo;
 
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 {

@@ -1,6 +1,6 @@
 using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.Dispatcher.Log;
-using static TELTATRA.Dispatcher.Business.Enumerations;
+using TELTATRA.Dispatcher.Business.Enumerations;
 
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Triggers
 {

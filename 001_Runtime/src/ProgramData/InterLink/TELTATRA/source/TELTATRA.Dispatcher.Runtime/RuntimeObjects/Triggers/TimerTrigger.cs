@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using TELTATRA.BusinessCore.Helpers;
-using static TELTATRA.Dispatcher.Business.Enumerations;
+using TELTATRA.Dispatcher.Business.Enumerations;
 
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Triggers
 {

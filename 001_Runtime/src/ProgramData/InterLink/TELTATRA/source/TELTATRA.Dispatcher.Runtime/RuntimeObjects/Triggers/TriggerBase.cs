@@ -1,5 +1,5 @@
 using TELTATRA.BusinessCore.Helpers;
-using static TELTATRA.Dispatcher.Business.Enumerations;
+using TELTATRA.Dispatcher.Business.Enumerations;
 
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Triggers
 {

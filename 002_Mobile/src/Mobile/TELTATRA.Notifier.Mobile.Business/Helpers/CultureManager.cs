@@ -7,10 +7,18 @@ using System.Linq;
 namespace TELTATRA.BusinessCore.Helpers
 {
     /// <summary>
-    /// The user-interface languages this installation has: en-US and each culture with a satellite resource folder beside the program.
+    /// The user-interface culture: the one of the program-data language file, among the languages this installation has.
     /// </summary>
     public static class CultureManager
     {
+        /// <summary>
+        /// The culture of the program-data language file (see <see cref="CultureManagerProgramData"/>), else en-US.
+        /// </summary>
+        public static CultureInfo CultureInfo => CultureManagerProgramData.CultureInfo;
+
+        /// <summary>
+        /// The user-interface languages this installation has: en-US and each culture with a satellite resource folder beside the program.
+        /// </summary>
         public static List<string> GetSystemUiLanguageCodes()
         {
             var codes = new List<string> { "en-US" };
