@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 using Csla;
 using TELTATRA.BusinessCore.Data;
 using TELTATRA.BusinessCore.DTOs;
+using TELTATRA.BusinessCore.Enumerations;
 using TELTATRA.BusinessCore.Extensions;
+using TELTATRA.BusinessCore.Helpers;
 using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.BusinessCore.SearchCriteria;
 
@@ -21,7 +23,13 @@ namespace TELTATRA.BusinessCore.Business
     {
         #region Factory Methods
 
-        public static Task<GenericResult<TList>> FetchAllAsync() => Fetch(l => l.PerformFetch());
+        public static async Task<GenericResult<TList>> FetchAllAsync()
+        {
+            var result = await Fetch(l => l.PerformFetch());
+            if (result.Succeeded)
+                Logger.Log(LogType.Information, $"{typeof(TList).Name}: {result.Result.Count} loaded");
+            return result;
+        }
 
         public static Task<GenericResult<TList>> SearchAsync(IEnumerable<Guid> ids) => Fetch(l => l.PerformFetch(ids));
 

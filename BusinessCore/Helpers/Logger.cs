@@ -14,7 +14,7 @@ namespace TELTATRA.BusinessCore.Helpers
         private static readonly string[] LevelNames = { "TRACE", "DEBUG", "INFO", "WARN", "ERROR", "FATAL" };
         private static readonly int MinimumLevel = Level(Enum.TryParse(ConfigurationManager.AppSettings["LogLevel"], true, out LogType level) ? level : LogType.Information);
 
-        public static void Log(string message) => Log(LogType.Information, 0, message);
+        public static void Log(string message) => Log(LogType.Debug, 0, message);
 
         public static void Log(string message, LogType type) => Log(type, 0, message);
 

@@ -104,6 +104,7 @@ namespace TELTATRA.BusinessCore.ServiceBases
 
         private static void Open(IEnumerable<ServiceHost> hosts)
         {
+            ReserveThreads();
             foreach (var host in hosts)
             {
                 MonoTaskOperations.ApplyToService(host);
@@ -111,9 +112,19 @@ namespace TELTATRA.BusinessCore.ServiceBases
                 foreach (var endpoint in host.Description.Endpoints)
                 {
                     ServiceEndpointCache.Singleton.LocalAddresses.Add(endpoint.Address.Uri);
-                    Logger.Log(LogType.Debug, $"{host.Description.Name} listens on {endpoint.Address.Uri}");
+                    Logger.Log(LogType.Information, $"{host.Description.Name} listens on {endpoint.Address.Uri}");
                 }
             }
+        }
+
+        /// <summary>
+        /// Each listening endpoint of Mono's WCF holds a pool thread while it waits for requests; the pool must start with enough threads
+        /// for them and for the work the requests start, or each request waits for the pool to grow.
+        /// </summary>
+        public static void ReserveThreads()
+        {
+            ThreadPool.GetMinThreads(out var workers, out var completionPorts);
+            ThreadPool.SetMinThreads(Math.Max(workers, 100), Math.Max(completionPorts, 100));
         }
 
         /// <summary>

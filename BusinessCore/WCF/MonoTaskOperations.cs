@@ -26,17 +26,14 @@ namespace TELTATRA.BusinessCore.WCF
                 var resultType = ResultType(reply?.ReturnValue?.Type);
                 if (resultType == null || operation.Behaviors.Contains(typeof(TaskInvokerBehavior)))
                     continue;
-                if (resultType == typeof(void))
-                    reply.ReturnValue = null;
-                else
-                    reply.ReturnValue.Type = resultType;
+                SetResultType(reply, resultType);
                 operation.Behaviors.Add(new TaskInvokerBehavior());
             }
         }
 
         /// <summary>
         /// Before the first call: each operation returning Task or Task&lt;T&gt; takes the body names and return part of its sync twin
-        /// (same action), and its reply is handed back as a completed task.
+        /// (same action), or replies with T when it has none, and its reply is handed back as a completed task.
         /// </summary>
         public static void ApplyToClient(ServiceEndpoint endpoint)
         {
@@ -55,11 +52,25 @@ namespace TELTATRA.BusinessCore.WCF
                         operation.Messages[i].Body.WrapperName = twin.Messages[i].Body.WrapperName;
                         operation.Messages[i].Body.WrapperNamespace = twin.Messages[i].Body.WrapperNamespace;
                     }
-                    if (operation.Messages.Count > 1)
-                        operation.Messages[1].Body.ReturnValue = twin.Messages[1].Body.ReturnValue;
+                    operation.Messages[1].Body.ReturnValue = twin.Messages[1].Body.ReturnValue;
+                }
+                else
+                {
+                    SetResultType(operation.Messages[1].Body, resultType);
                 }
                 operation.Behaviors.Add(new TaskFormatterBehavior(resultType));
             }
+        }
+
+        /// <summary>
+        /// The reply carries <paramref name="resultType"/>, or nothing for void.
+        /// </summary>
+        private static void SetResultType(MessageBodyDescription reply, Type resultType)
+        {
+            if (resultType == typeof(void))
+                reply.ReturnValue = null;
+            else
+                reply.ReturnValue.Type = resultType;
         }
 
         /// <summary>

@@ -8,13 +8,13 @@ using Xunit;
 
 namespace TELTATRA.Dispatcher.Runtime.Tests
 {
-    [Collection(DispatcherServiceCollection.Name)]
+    [Collection(RuntimeCollection.Name)]
     public class DispatcherServiceTests
     {
         [Fact]
         public async Task LabelViewIsFetchedFromTheDispatcherService()
         {
-            var label = DispatcherServiceFixture.Store(new LabelDto { Name = "Boilers", Description = "Boiler house", BackgroundColor = "#FF0000FF" });
+            var label = RuntimeFixture.Store(new LabelDto { Name = "Boilers", Description = "Boiler house", BackgroundColor = "#FF0000FF" });
 
             var fetched = await LabelView.FetchAsync(label.Id);
 
@@ -27,9 +27,9 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
         public async Task UtilizedConnectionsAreThoseThatTacticsOfTheirTypeUse()
         {
             Guid byBlock = Guid.NewGuid(), byCallout = Guid.NewGuid(), unused = Guid.NewGuid(), otherType = Guid.NewGuid();
-            DispatcherServiceFixture.Store(new NotificationBlockDto { ConnectionId = byBlock, ConnectionType = "Mobile" });
-            DispatcherServiceFixture.Store(new NotificationBlockDto { ConnectionId = otherType, ConnectionType = "Email" });
-            DispatcherServiceFixture.Store(new BasicTacticDto
+            RuntimeFixture.Store(new NotificationBlockDto { ConnectionId = byBlock, ConnectionType = "Mobile" });
+            RuntimeFixture.Store(new NotificationBlockDto { ConnectionId = otherType, ConnectionType = "Email" });
+            RuntimeFixture.Store(new BasicTacticDto
             {
                 Name = "Callout",
                 CalloutEntryCollection = new List<CalloutEntryDto> { new CalloutEntryDto { ConnectionId = byCallout, ConnectionType = "Mobile" } }

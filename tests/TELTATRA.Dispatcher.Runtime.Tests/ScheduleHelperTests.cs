@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TELTATRA.Dispatcher.Runtime.Tests
 {
-    [Collection(DispatcherServiceCollection.Name)]
+    [Collection(RuntimeCollection.Name)]
     public class ScheduleHelperTests
     {
         private static readonly DateTime Wednesday = new DateTime(2026, 3, 4);
@@ -18,7 +18,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
         /// </summary>
         private static Guid Schedule(DateTime start, int hours, RecurrenceDto recurrence)
         {
-            var schedule = DispatcherServiceFixture.Store(new ScheduleDto
+            var schedule = RuntimeFixture.Store(new ScheduleDto
             {
                 Name = "Test schedule",
                 AppointmentCollection = new List<AppointmentDto>

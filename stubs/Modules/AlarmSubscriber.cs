@@ -1,0 +1,99 @@
+// Stand-in for an alarm subscriber (stubs/Modules): subscribes to the Dispatcher's AlarmBroadcaster and prints each callback.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using TELTATRA.BusinessCore.MessageData;
+using TELTATRA.Dispatcher.Runtime.Broadcasting;
+using TELTATRA.Dispatcher.Runtime.Services;
+
+namespace TELTATRA.Modules.StandIns
+{
+    [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
+    public class AlarmSubscriber : IAlarmSubscriberCallback
+    {
+        private const string Name = "StandInSubscriber";
+        private static DuplexChannelFactory<IAlarmBroadcaster> _factory;
+        private static IAlarmBroadcaster _broadcaster;
+
+        public static void AddCommands()
+        {
+            Program.Command("subscribe", "subscribe [policyId ...|alarms] [mute]: subscribes to broadcasts of those policies (all when none), or to alarm updates", args =>
+            {
+                Connect();
+                var mute = args.Contains("mute", StringComparer.OrdinalIgnoreCase);
+                var ids = args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse).ToList();
+                var result = args.Contains("alarms", StringComparer.OrdinalIgnoreCase)
+                    ? _broadcaster.SubscribeForAlarmUpdate(Name, mute)
+                    : _broadcaster.Subscribe(Name, ids, mute);
+                Console.WriteLine($"[Subscriber] subscribe: {(result.Succeeded ? "succeeded" : result.Error)}");
+            });
+            Program.Command("alive", "alive: asks whether the subscription is alive", args => Console.WriteLine($"[Subscriber] alive: {_broadcaster.IsSubscriptionAlive(Name)}"));
+            Program.Command("testconnection", "testconnection: asks the broadcaster to call back", args =>
+            {
+                var result = _broadcaster.TestConnection();
+                Console.WriteLine($"[Subscriber] test connection: {(result.Succeeded ? "succeeded" : result.Error)}");
+            });
+            Program.Command("unsubscribe", "unsubscribe: ends the subscription", args =>
+            {
+                _broadcaster.Unsubscribe(Name);
+                ((ICommunicationObject)_broadcaster).Close();
+                _broadcaster = null;
+                Console.WriteLine("[Subscriber] unsubscribed");
+            });
+        }
+
+        private static void Connect()
+        {
+            if (_broadcaster != null && ((ICommunicationObject)_broadcaster).State == CommunicationState.Opened)
+                return;
+            _factory = new DuplexChannelFactory<IAlarmBroadcaster>(new InstanceContext(new AlarmSubscriber()), "AlarmBroadcaster");
+            _broadcaster = _factory.CreateChannel();
+        }
+
+        private static Task Print(string text)
+        {
+            Console.WriteLine("[Subscriber] " + text);
+            return Task.CompletedTask;
+        }
+
+        private static string Describe(Broadcast broadcast) =>
+            $"{broadcast.AlarmEvent?.Alarm?.Name} {broadcast.AlarmEvent?.UniqueAlarmId?.AlarmLifetimeId} (policy {broadcast.StrategyId})";
+
+        public Task ProcessNotification(Broadcast broadcast) => Print("ProcessNotification " + Describe(broadcast));
+
+        public Task ExpireNotification(UniqueAlarmId alarmId) => Print("ExpireNotification " + alarmId);
+
+        public Task InvalidateNotification(UniqueAlarmId alarmId) => Print("InvalidateNotification " + alarmId);
+
+        public Task InvalidateAll() => Print("InvalidateAll");
+
+        public Task InvalidateSource(string name) => Print("InvalidateSource " + name);
+
+        public Task NotifyStandbyMode(bool isInStandby, List<Broadcast> broadcasts) =>
+            Print($"NotifyStandbyMode {(isInStandby ? "standby" : "active")} with {broadcasts?.Count ?? 0} alarms");
+
+        #region ICommunicationObject (the callback contract derives from it; the broadcaster only reads State on its own channel)
+
+        public CommunicationState State => CommunicationState.Opened;
+        public event EventHandler Closed { add { } remove { } }
+        public event EventHandler Closing { add { } remove { } }
+        public event EventHandler Faulted { add { } remove { } }
+        public event EventHandler Opened { add { } remove { } }
+        public event EventHandler Opening { add { } remove { } }
+        public void Abort() { }
+        public IAsyncResult BeginClose(AsyncCallback callback, object state) => throw new NotSupportedException();
+        public IAsyncResult BeginClose(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+        public IAsyncResult BeginOpen(AsyncCallback callback, object state) => throw new NotSupportedException();
+        public IAsyncResult BeginOpen(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+        public void Close() { }
+        public void Close(TimeSpan timeout) { }
+        public void EndClose(IAsyncResult result) { }
+        public void EndOpen(IAsyncResult result) { }
+        public void Open() { }
+        public void Open(TimeSpan timeout) { }
+
+        #endregion
+    }
+}
