@@ -45,15 +45,16 @@ namespace TELTATRA.BusinessCore.MessageData
     }
 
     /// <summary>
-    /// How a notification ended.
+    /// How a notification ended. The runtime reads a failed notification as Failed in one place and FailedTryAgain in another:
+    /// both names hold one value.
     /// </summary>
     [DataContract(Namespace = "TELTATRA.BusinessCore.MessageData")]
     public enum NotificationOutcome
     {
         [EnumMember] Succeeded,
         [EnumMember] Failed,
-        [EnumMember] FailedTryAgain,
-        [EnumMember] OtherFailed
+        [EnumMember] OtherFailed,
+        FailedTryAgain = Failed
     }
 
     /// <summary>

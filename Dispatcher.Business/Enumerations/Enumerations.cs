@@ -36,7 +36,8 @@ namespace TELTATRA.Dispatcher.Business.Enumerations
 
     /// <summary>
     /// What a row of a notification policy does, in the order the actions of one event are run (the strategy's stop comes last).
-    /// Where the runtime reads one action under two names, both names hold its value.
+    /// Where the runtime reads one action under two names, both names hold its value. The runtime runs none of the actions after
+    /// StopTacticActionAndExit.
     /// </summary>
     public enum StrategyPolicyAction
     {
@@ -50,6 +51,7 @@ namespace TELTATRA.Dispatcher.Business.Enumerations
         Delay,
         EscalationTactic,
         HighPriorityEscalationTactic,
+        ExecuteTactic,
         Stop = StopTacticActionAndExit,
         Stopped = StopTacticActionAndExit,
         StopStrategy = StopTacticActionAndExit,
@@ -57,8 +59,7 @@ namespace TELTATRA.Dispatcher.Business.Enumerations
         Ack = Acknowledge,
         NotifyContacts = StartTactic,
         RestartCountdown = RestartTactic,
-        RenotifyContacts = ReNotify,
-        ExecuteTactic = StartTactic
+        RenotifyContacts = ReNotify
     }
 
     /// <summary>

@@ -2,6 +2,7 @@
 // reaches it and answers the Dispatcher's DispatcherRuntime with the outcome the `answer` command sets (Succeeded by default).
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading.Tasks;
 using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.BusinessCore.MessageData.Reporting;
@@ -20,9 +21,34 @@ namespace TELTATRA.Modules.StandIns
 
         protected abstract string Type { get; }
 
-        public static void AddCommands() =>
+        /// <summary>
+        /// What reached the notifier and reporting stand-ins, in order: module, operation, connection (or report) and alarm.
+        /// </summary>
+        public static ConcurrentQueue<(string Module, string Operation, Guid ConnectionId, UniqueAlarmId AlarmId, NotificationEvent Event)> Received { get; } =
+            new ConcurrentQueue<(string, string, Guid, UniqueAlarmId, NotificationEvent)>();
+
+        public static void AddCommands()
+        {
             Program.Command("answer", "answer <Email|SMS|Voice|Mobile|Reporting> Succeeded|Failed|FailedTryAgain|OtherFailed|none: what that module answers from now on", args =>
-                Answers[args[0]] = args[1].Equals("none", StringComparison.OrdinalIgnoreCase) ? (NotificationOutcome?)null : (NotificationOutcome)Enum.Parse(typeof(NotificationOutcome), args[1], true));
+                SetAnswer(args[0], args[1].Equals("none", StringComparison.OrdinalIgnoreCase) ? (NotificationOutcome?)null : (NotificationOutcome)Enum.Parse(typeof(NotificationOutcome), args[1], true)));
+            Program.Command("renotify", "renotify <Email|SMS|Voice|Mobile> <connectionId> <alarm> [<alarm> ...]: the connection subscribes to the renotifications of those alarms", args =>
+            {
+                var ids = args.Skip(2).Select(SourceRuntime.IdOf).ToArray();
+                Program.Call<IDispatcherRuntime>("DispatcherRuntime", dispatcher =>
+                {
+                    if (ids.Length == 1)
+                        dispatcher.SubscribeRenotifications(Guid.Parse(args[1]), args[0], ids[0]);
+                    else
+                        dispatcher.SubscribeMultipleRenotifications(Guid.Parse(args[1]), args[0], ids);
+                });
+                Console.WriteLine($"[{args[0]}] connection {args[1]} subscribed to the renotifications of {string.Join(", ", args.Skip(2))}");
+            });
+        }
+
+        /// <summary>
+        /// What <paramref name="module"/> answers from now on; null: no answer.
+        /// </summary>
+        public static void SetAnswer(string module, NotificationOutcome? outcome) => Answers[module] = outcome;
 
         /// <summary>
         /// Answers the Dispatcher about <paramref name="eventId"/> as the module's answer says, after a moment.
@@ -53,6 +79,7 @@ namespace TELTATRA.Modules.StandIns
 
         public void PerformNotification(Guid connectionId, NotificationEvent eventData)
         {
+            Received.Enqueue((Type, nameof(PerformNotification), connectionId, eventData.AlarmEvent.UniqueAlarmId, eventData));
             Console.WriteLine($"[{Type}] PerformNotification {eventData.Id} to connection {connectionId}: alarm {eventData.AlarmEvent.Alarm.Name} " +
                               $"({(eventData.AlarmEvent.State.IsActive ? "active" : "inactive")}, {(eventData.AlarmEvent.State.IsAcked ? "acked" : "unacked")}), " +
                               $"policy {eventData.StrategyInfo.StrategyName}, tactic {eventData.StrategyInfo.TacticName}, block {eventData.StrategyInfo.BlockIdentifier}");
@@ -61,11 +88,19 @@ namespace TELTATRA.Modules.StandIns
 
         public Task PerformNotificationAsync(Guid connectionId, NotificationEvent eventData) => Task.Run(() => PerformNotification(connectionId, eventData));
 
-        public void ExpireAlarm(UniqueAlarmId alarmId) => Console.WriteLine($"[{Type}] ExpireAlarm {alarmId}");
+        public void ExpireAlarm(UniqueAlarmId alarmId)
+        {
+            Received.Enqueue((Type, nameof(ExpireAlarm), Guid.Empty, alarmId, null));
+            Console.WriteLine($"[{Type}] ExpireAlarm {alarmId}");
+        }
 
         public Task ExpireAlarmAsync(UniqueAlarmId alarmId) => Task.Run(() => ExpireAlarm(alarmId));
 
-        public void InvalidateAlarm(UniqueAlarmId alarmId) => Console.WriteLine($"[{Type}] InvalidateAlarm {alarmId}");
+        public void InvalidateAlarm(UniqueAlarmId alarmId)
+        {
+            Received.Enqueue((Type, nameof(InvalidateAlarm), Guid.Empty, alarmId, null));
+            Console.WriteLine($"[{Type}] InvalidateAlarm {alarmId}");
+        }
 
         public Task InvalidateAlarmAsync(UniqueAlarmId alarmId) => Task.Run(() => InvalidateAlarm(alarmId));
 
@@ -105,6 +140,7 @@ namespace TELTATRA.Modules.StandIns
     {
         public void PushReport(string reportEventId, Guid reportId, Guid connectionId, string connectionType)
         {
+            NotifierRuntime.Received.Enqueue(("Reporting", nameof(PushReport), connectionId, null, null));
             Console.WriteLine($"[Reporting] PushReport {reportEventId}: report {reportId} to {connectionType} connection {connectionId}");
             NotifierRuntime.Answer("Reporting", reportEventId, (dispatcher, result) => dispatcher.InformReportPushResult(reportEventId, result));
         }

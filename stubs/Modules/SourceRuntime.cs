@@ -20,45 +20,14 @@ namespace TELTATRA.Modules.StandIns
         public static void AddCommands()
         {
             Program.Command("alarm", "alarm <name> <policyId> [severity] [labelId,...]: a new active, unacknowledged alarm", args =>
-            {
-                var now = DateTime.Now;
-                var alarm = new AlarmEvent
-                {
-                    UniqueAlarmId = new UniqueAlarmId { SourceType = SourceType, SubSystem = "Plant", LinkName = "Link1", AlarmLifetimeId = $"{args[0]}-{now.Ticks}" },
-                    Alarm = new AlarmInfo { Name = args[0] },
-                    Condition = new ConditionInfo { Name = "HI", Severity = args.Length > 2 ? int.Parse(args[2]) : 500 },
-                    State = new AlarmState { IsActive = true },
-                    Changes = new AlarmChanges { LastStateChangeTime = now, ChangeActive = true },
-                    Vtq = new Vtq { EventTime = now },
-                    ActiveTime = now,
-                    Labels = args.Length > 3 ? args[3].Split(',').Select(id => new LabelInfo { Id = Guid.Parse(id) }).ToList() : new List<LabelInfo>()
-                };
-                Alarms[args[0]] = (Guid.Parse(args[1]), alarm);
-                Send(args[0]);
-            });
+                NewAlarm(args[0], Guid.Parse(args[1]), args.Length > 2 ? int.Parse(args[2]) : 500,
+                    args.Length > 3 ? args[3].Split(',').Select(Guid.Parse).ToArray() : new Guid[0]));
             Program.Command("change", "change <name> active|inactive|ack|unack|suppress|unsuppress|condition [actor]: a changed event of the alarm", args =>
-            {
-                var alarm = Alarms[args[0]].Event;
-                var changes = new AlarmChanges { LastStateChangeTime = DateTime.Now };
-                switch (args[1].ToLowerInvariant())
-                {
-                    case "active": alarm.State.IsActive = changes.ChangeActive = true; alarm.ActiveTime = DateTime.Now; break;
-                    case "inactive": alarm.State.IsActive = false; changes.ChangeActive = true; break;
-                    case "ack": alarm.State.IsAcked = changes.ChangeAcked = true; alarm.Actor = args.Length > 2 ? args[2] : "operator"; break;
-                    case "unack": alarm.State.IsAcked = false; changes.ChangeAcked = true; break;
-                    case "suppress": alarm.State.IsSuppressed = changes.ChangeSuppressed = true; break;
-                    case "unsuppress": alarm.State.IsSuppressed = false; changes.ChangeSuppressed = true; break;
-                    case "condition": alarm.Condition.Name = alarm.Condition.Name == "HI" ? "HIHI" : "HI"; changes.ChangeCondition = true; break;
-                    default: throw new ArgumentException($"Unknown change '{args[1]}'.");
-                }
-                alarm.Changes = changes;
-                alarm.Vtq.EventTime = changes.LastStateChangeTime;
-                Send(args[0]);
-            });
+                Change(args[0], args[1], args.Length > 2 ? args[2] : "operator"));
             Program.Command("expire", "expire <name>: the alarm has left the source", args =>
-                Program.Call<IEventSink>("EventSink", sink => sink.ExpireAlarm(Alarms[args[0]].Event.UniqueAlarmId)));
+                Program.Call<IEventSink>("EventSink", sink => sink.ExpireAlarm(IdOf(args[0]))));
             Program.Command("invalidate", "invalidate <name>: the alarm's events are no longer valid", args =>
-                Program.Call<IEventSink>("EventSink", sink => sink.InvalidateEvent(Alarms[args[0]].Event.UniqueAlarmId)));
+                Program.Call<IEventSink>("EventSink", sink => sink.InvalidateEvent(IdOf(args[0]))));
             Program.Command("invalidateall", "invalidateall: every event of this source link is no longer valid", args =>
                 Program.Call<IEventSink>("EventSink", sink => sink.InvalidateAllEvents(SourceType, "Plant", "Link1")));
             Program.Command("alarms", "alarms: the source's alarms and their states", args =>
@@ -67,6 +36,55 @@ namespace TELTATRA.Modules.StandIns
                     Console.WriteLine($"  {alarm.Key}: {Describe(alarm.Value.Event)} (policy {alarm.Value.Policy})");
             });
         }
+
+        /// <summary>
+        /// Sends the event of a new active, unacknowledged alarm of the policy <paramref name="policy"/> to the Dispatcher.
+        /// </summary>
+        public static void NewAlarm(string name, Guid policy, int severity, params Guid[] labels)
+        {
+            var now = DateTime.Now;
+            var alarm = new AlarmEvent
+            {
+                UniqueAlarmId = new UniqueAlarmId { SourceType = SourceType, SubSystem = "Plant", LinkName = "Link1", AlarmLifetimeId = $"{name}-{now.Ticks}" },
+                Alarm = new AlarmInfo { Name = name },
+                Condition = new ConditionInfo { Name = "HI", Severity = severity },
+                State = new AlarmState { IsActive = true },
+                Changes = new AlarmChanges { LastStateChangeTime = now, ChangeActive = true },
+                Vtq = new Vtq { EventTime = now },
+                ActiveTime = now,
+                Labels = labels.Select(id => new LabelInfo { Id = id }).ToList()
+            };
+            Alarms[name] = (policy, alarm);
+            Send(name);
+        }
+
+        /// <summary>
+        /// Changes the alarm (active, inactive, ack, unack, suppress, unsuppress or condition) and sends the changed event.
+        /// </summary>
+        public static void Change(string name, string change, string actor = "operator")
+        {
+            var alarm = Alarms[name].Event;
+            var changes = new AlarmChanges { LastStateChangeTime = DateTime.Now };
+            switch (change.ToLowerInvariant())
+            {
+                case "active": alarm.State.IsActive = changes.ChangeActive = true; alarm.ActiveTime = DateTime.Now; break;
+                case "inactive": alarm.State.IsActive = false; changes.ChangeActive = true; break;
+                case "ack": alarm.State.IsAcked = changes.ChangeAcked = true; alarm.Actor = actor; break;
+                case "unack": alarm.State.IsAcked = false; changes.ChangeAcked = true; break;
+                case "suppress": alarm.State.IsSuppressed = changes.ChangeSuppressed = true; break;
+                case "unsuppress": alarm.State.IsSuppressed = false; changes.ChangeSuppressed = true; break;
+                case "condition": alarm.Condition.Name = alarm.Condition.Name == "HI" ? "HIHI" : "HI"; changes.ChangeCondition = true; break;
+                default: throw new ArgumentException($"Unknown change '{change}'.");
+            }
+            alarm.Changes = changes;
+            alarm.Vtq.EventTime = changes.LastStateChangeTime;
+            Send(name);
+        }
+
+        /// <summary>
+        /// The id of the alarm named <paramref name="name"/> by the commands.
+        /// </summary>
+        public static UniqueAlarmId IdOf(string name) => Alarms[name].Event.UniqueAlarmId;
 
         private static string Describe(AlarmEvent alarm) =>
             $"{alarm.UniqueAlarmId.AlarmLifetimeId} {(alarm.State.IsActive ? "active" : "inactive")}, {(alarm.State.IsAcked ? "acked" : "unacked")}{(alarm.State.IsSuppressed ? ", suppressed" : "")}, severity {alarm.Condition.Severity}";

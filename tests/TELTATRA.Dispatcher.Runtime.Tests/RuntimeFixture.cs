@@ -1,28 +1,42 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using TELTATRA.BusinessCore.Data;
 using TELTATRA.BusinessCore.DTOs;
-using TELTATRA.BusinessCore.Interfaces;
 using TELTATRA.BusinessCore.MessageData;
+using TELTATRA.BusinessCore.ServiceBases;
+using TELTATRA.BusinessCore.WCF;
+using TELTATRA.Dispatcher.Business.Resources;
+using TELTATRA.Dispatcher.Log;
+using StandIns = TELTATRA.Modules.StandIns;
 using Xunit;
 
 namespace TELTATRA.Dispatcher.Runtime.Tests
 {
     /// <summary>
-    /// The Dispatcher runtime started in this process, as its debug console starts it, over a data file the tests fill,
-    /// with a Router that answers.
+    /// The Dispatcher runtime started in this process, as its debug console starts it, over the data file of <see cref="TestData"/>,
+    /// with the stand-in Router, source, notifier and reporting runtimes of stubs/Modules.
     /// </summary>
     public sealed class RuntimeFixture : IDisposable
     {
-        private readonly ServiceHost _router;
+        private readonly List<ServiceHost> _standIns = new List<ServiceHost>();
 
         public RuntimeFixture()
         {
             File.Delete(DataStore.Singleton.FilePath);
-            _router = new ServiceHost(typeof(Router), new Uri("http://127.0.0.1:18618/Router"));
-            _router.AddServiceEndpoint(typeof(IModuleInfo), new BasicHttpBinding(), "");
-            _router.Open();
+            TestData.Write();
+            ModuleInitialization.ReserveThreads();
+            foreach (var type in new[] { typeof(StandIns.RouterModuleInfo), typeof(StandIns.SourceRuntime), typeof(StandIns.EmailNotifierRuntime), typeof(StandIns.SmsNotifierRuntime),
+                typeof(StandIns.VoiceNotifierRuntime), typeof(StandIns.ReportingRuntime) })
+            {
+                var host = new ServiceHost(type);
+                MonoTaskOperations.ApplyToService(host);
+                host.Open();
+                _standIns.Add(host);
+            }
             Host.Start();
         }
 
@@ -52,15 +66,41 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             }
         }
 
+        /// <summary>
+        /// What the stand-in notifiers received about the source's alarm <paramref name="alarm"/>, once <paramref name="until"/> holds
+        /// for it (or 15 seconds have passed).
+        /// </summary>
+        public static List<(string Module, string Operation, Guid ConnectionId, NotificationEvent Event)> Received(string alarm,
+            Func<List<(string Module, string Operation, Guid ConnectionId, NotificationEvent Event)>, bool> until)
+        {
+            var id = StandIns.SourceRuntime.IdOf(alarm);
+            List<(string, string, Guid, NotificationEvent)> received;
+            var deadline = DateTime.Now.AddSeconds(15);
+            do
+            {
+                received = StandIns.NotifierRuntime.Received.Where(r => id.Equals(r.AlarmId)).Select(r => (r.Module, r.Operation, r.ConnectionId, r.Event)).ToList();
+                if (until(received))
+                    break;
+                Thread.Sleep(100);
+            }
+            while (DateTime.Now < deadline);
+            return received;
+        }
+
+        /// <summary>
+        /// Whether the event log says that a tactic of the source's alarm <paramref name="alarm"/> has terminated.
+        /// </summary>
+        public static bool TacticTerminated(string alarm)
+        {
+            var id = StandIns.SourceRuntime.IdOf(alarm).ToString();
+            return DispatcherLogger.ReadLog().Any(e => e.AlarmId == id && e.Text.EndsWith(DispatcherStringResources.Message_TacticTerminated, StringComparison.Ordinal));
+        }
+
         public void Dispose()
         {
             Host.Stop();
-            _router.Close();
-        }
-
-        private class Router : IModuleInfo
-        {
-            public ModuleInfo GetModuleInfo() => new ModuleInfo("Router", "Router", "tests");
+            foreach (var host in _standIns)
+                host.Close();
         }
     }
 

@@ -89,9 +89,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
             var message = tacticBlockLogMessage
                           + DispatcherStringResources.WhiteCharacter_Space
                           + string.Format(DispatcherStringResources.Message_DecisionBlockNextPortInfo, nextPort,
-                              eventData.AlarmEvent.State.IsActive);
+                              eventData.AlarmEvent.State.IsAcked);
 
-            Logger.Log($@"{tacticBlockLogMessage} Determined next port is '{nextPort}' based on value '{eventData.AlarmEvent.State.IsActive}'", LogType.Debug);
+            Logger.Log($@"{tacticBlockLogMessage} Determined next port is '{nextPort}' based on value '{eventData.AlarmEvent.State.IsAcked}'", LogType.Debug);
             DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId, eventData.StrategyInfo.TacticName, message);
 
             return nextPort;

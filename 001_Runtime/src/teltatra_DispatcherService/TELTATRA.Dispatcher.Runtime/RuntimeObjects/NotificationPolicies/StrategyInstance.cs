@@ -305,8 +305,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
                 var alarmEvent = _alarmEvent.GetAlarmEventSnapshot();
                 var uniqueAlarmId = alarmEvent.UniqueAlarmId;
 
-                var voiceNotifyBoth = (alarmEvent.State.IsAcked && NotificationPolicyInfo.NotifyAckedEventsForVoice) ||
-                                      (!alarmEvent.State.IsActive && NotificationPolicyInfo.NotifyInactiveEventsForVoice);
+                var voiceNotifyBoth = (!alarmEvent.State.IsAcked || NotificationPolicyInfo.NotifyAckedEventsForVoice) &&
+                                      (alarmEvent.State.IsActive || NotificationPolicyInfo.NotifyInactiveEventsForVoice);
 
                 string description;
 

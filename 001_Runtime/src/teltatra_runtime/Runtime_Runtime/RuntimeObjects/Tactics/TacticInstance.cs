@@ -265,7 +265,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             try
             {
-                (e.Result as AutoResetEvent)?.Set();
+                ((e.Cancelled ? _workerAre : e.Result) as AutoResetEvent)?.Set();
 
                 if (_barrier != null && _barrier.ParticipantCount > 0)
                     _barrier.RemoveParticipant();
