@@ -8,6 +8,14 @@ using TELTATRA.BusinessCore.WCF;
 
 namespace TELTATRA.BusinessCore.Discovery
 {
+    internal static class Invoker
+    {
+        /// <summary>
+        /// Clients are made one at a time: Mono's WCF reads its configuration types without a lock, so two clients made at once on two threads can fail.
+        /// </summary>
+        internal static readonly object ClientSync = new object();
+    }
+
     /// <summary>
     /// Calls other modules: a client is made for each endpoint of the contract and module type, and the result, or why there is
     /// none, comes back in a <see cref="GenericResult"/>; nothing is thrown.
@@ -96,8 +104,11 @@ namespace TELTATRA.BusinessCore.Discovery
             TClient client = null;
             try
             {
-                client = (TClient)Activator.CreateInstance(typeof(TClient), endpointName);
-                MonoTaskOperations.ApplyToClient(client.Endpoint);
+                lock (Invoker.ClientSync)
+                {
+                    client = (TClient)Activator.CreateInstance(typeof(TClient), endpointName);
+                    MonoTaskOperations.ApplyToClient(client.Endpoint);
+                }
                 var result = await func(client);
                 client.Close();
                 return new GenericResult<TResult>(result);

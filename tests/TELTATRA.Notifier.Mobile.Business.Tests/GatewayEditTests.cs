@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using TELTATRA.BusinessCore.Data;
+using StandIns = TELTATRA.Modules.StandIns;
+using TELTATRA.Notifier.Mobile.Business.Commands;
 using TELTATRA.Notifier.Mobile.Business.Gateway;
 using TELTATRA.Notifier.Mobile.Business.Resources;
 using Xunit;
@@ -37,6 +39,38 @@ namespace TELTATRA.Notifier.Mobile.Business.Tests
             Assert.False(fetched.IsNew);
             Assert.Equal("Plant A", fetched.Name);
             Assert.Equal("s3cret", fetched.Password);
+        }
+
+        [Fact]
+        public async Task RenamedGatewayIsToldToTheMobileModuleWithItsOldName()
+        {
+            GatewayEdit.OldGatewayName = string.Empty;
+            using (Services.Host<StandIns.MobileConfigurationService>())
+            {
+                var gateway = await (await NewGateway()).SaveAsync();
+                gateway.Name = "Plant B";
+                gateway = await gateway.SaveAsync();
+
+                var records = StandIns.MobileConfigurationService.Records;
+                Assert.True(await Services.Eventually(() => records.Contains("UpdateGateway '' -> 'Plant A'") && records.Contains("UpdateGateway 'Plant A' -> 'Plant B'")));
+                var view = (await GatewayView.FetchAsync(gateway.Id)).Result;
+                Assert.Equal(("Plant B", "s3cret"), (view.Name, view.Password));
+                Assert.Contains((await GatewayViewCollection.FetchAllAsync()).Result, g => g.Id == gateway.Id);
+            }
+        }
+
+        [Theory]
+        [InlineData("s3cret", true, "The connection test was successful.")]
+        [InlineData("wrong", false, "The user name or password of ops@example.com is not valid.")]
+        public async Task GatewayCredentialsAreTestedByTheMobileModule(string password, bool accepted, string reason)
+        {
+            using (Services.Host<StandIns.MobileConfigurationService>())
+            {
+                var test = await TestGatewayCommand.ExecuteAsync("ops@example.com", password, false, null, 0);
+
+                Assert.True(test.Succeeded, test.Error);
+                Assert.Equal((accepted, reason), (test.Result.Result, test.Result.Reason));
+            }
         }
 
         [Theory]

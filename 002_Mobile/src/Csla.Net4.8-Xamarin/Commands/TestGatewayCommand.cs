@@ -174,7 +174,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Commands
                 client => client.TestGatewayCredentialsAsync(Username, Password, IsHubUsed, HostName, Port),
                 new ModuleInformation(ModuleInfo.System, "Mobile", string.Empty, string.Empty));
 
-            Result = result.Result.Succeeded;
+            Result = result.Succeeded && result.Result.Succeeded;
             Reason = result.Succeeded ?
                                   result.Result.Succeeded ?
                                   MobileStringResources.Message_ConnectionTestSuccessful

@@ -99,7 +99,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Commands
 
             if (result != null)
             {
-                Result = result.Result.Succeeded;
+                Result = result.Succeeded && result.Result.Succeeded;
                 Reason = result.Succeeded ? result.Result?.Error : MobileStringResources.Error_NotifierRuntimeNotRunning;
             }
         }

@@ -153,15 +153,16 @@ namespace TELTATRA.Notifier.Mobile.Business.Gateway
         protected override async Task PerformInsert()
         {
             await PerformInsertOrUpdate(true);
-
-            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is created.", OldGatewayName, Name));
+            string old = OldGatewayName, name = Name;
+            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is created.", old, name));
+            OldGatewayName = Name;
         }
 
         protected override async Task PerformUpdate()
         {
             await PerformInsertOrUpdate(false);
-
-            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is updated.", OldGatewayName, Name));
+            string old = OldGatewayName, name = Name;
+            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is updated.", old, name));
 
             OldGatewayName = Name;
         }
