@@ -30,6 +30,9 @@ namespace TELTATRA.BusinessCore.Discovery
         public void Refresh()
         {
             ConfigurationManager.RefreshSection("system.serviceModel/client");
+            // Mono's RefreshSection does nothing: its configuration system drops the configuration it holds, so the file is read again.
+            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            system?.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
             var section = (ClientSection)ConfigurationManager.GetSection("system.serviceModel/client");
             _endpoints = section?.Endpoints.Cast<ChannelEndpointElement>().ToList() ?? new List<ChannelEndpointElement>();
         }

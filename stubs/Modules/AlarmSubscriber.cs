@@ -1,5 +1,6 @@
 // Stand-in for an alarm subscriber (stubs/Modules): subscribes to the Dispatcher's AlarmBroadcaster and prints each callback.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
@@ -14,46 +15,67 @@ namespace TELTATRA.Modules.StandIns
     public class AlarmSubscriber : IAlarmSubscriberCallback
     {
         private const string Name = "StandInSubscriber";
-        private static DuplexChannelFactory<IAlarmBroadcaster> _factory;
         private static IAlarmBroadcaster _broadcaster;
+
+        /// <summary>
+        /// The callbacks received, in order, as printed.
+        /// </summary>
+        public static ConcurrentQueue<string> Received { get; } = new ConcurrentQueue<string>();
 
         public static void AddCommands()
         {
-            Program.Command("subscribe", "subscribe [policyId ...|alarms] [mute]: subscribes to broadcasts of those policies (all when none), or to alarm updates", args =>
+            Program.Command("subscribe", "subscribe [policyId ...|alarms] [mute]: subscribes to broadcasts of those policies (all, Guid.Empty, when none), or to alarm updates", args =>
             {
-                Connect();
-                var mute = args.Contains("mute", StringComparer.OrdinalIgnoreCase);
-                var ids = args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse).ToList();
-                var result = args.Contains("alarms", StringComparer.OrdinalIgnoreCase)
-                    ? _broadcaster.SubscribeForAlarmUpdate(Name, mute)
-                    : _broadcaster.Subscribe(Name, ids, mute);
+                var result = Subscribe(args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse), args.Contains("alarms", StringComparer.OrdinalIgnoreCase),
+                    args.Contains("mute", StringComparer.OrdinalIgnoreCase));
                 Console.WriteLine($"[Subscriber] subscribe: {(result.Succeeded ? "succeeded" : result.Error)}");
             });
-            Program.Command("alive", "alive: asks whether the subscription is alive", args => Console.WriteLine($"[Subscriber] alive: {_broadcaster.IsSubscriptionAlive(Name)}"));
+            Program.Command("alive", "alive: asks whether the subscription is alive", args => Console.WriteLine($"[Subscriber] alive: {Broadcaster.IsSubscriptionAlive(Name)}"));
             Program.Command("testconnection", "testconnection: asks the broadcaster to call back", args =>
             {
-                var result = _broadcaster.TestConnection();
+                var result = Broadcaster.TestConnection();
                 Console.WriteLine($"[Subscriber] test connection: {(result.Succeeded ? "succeeded" : result.Error)}");
             });
-            Program.Command("unsubscribe", "unsubscribe: ends the subscription", args =>
-            {
-                _broadcaster.Unsubscribe(Name);
-                ((ICommunicationObject)_broadcaster).Close();
-                _broadcaster = null;
-                Console.WriteLine("[Subscriber] unsubscribed");
-            });
+            Program.Command("unsubscribe", "unsubscribe: ends the subscription", args => Unsubscribe());
         }
 
-        private static void Connect()
+        /// <summary>
+        /// The broadcaster of the subscription, connected if it is not.
+        /// </summary>
+        public static IAlarmBroadcaster Broadcaster
         {
-            if (_broadcaster != null && ((ICommunicationObject)_broadcaster).State == CommunicationState.Opened)
-                return;
-            _factory = new DuplexChannelFactory<IAlarmBroadcaster>(new InstanceContext(new AlarmSubscriber()), "AlarmBroadcaster");
-            _broadcaster = _factory.CreateChannel();
+            get
+            {
+                if (_broadcaster == null || ((ICommunicationObject)_broadcaster).State != CommunicationState.Opened)
+                    _broadcaster = new DuplexChannelFactory<IAlarmBroadcaster>(new InstanceContext(new AlarmSubscriber()), "AlarmBroadcaster").CreateChannel();
+                return _broadcaster;
+            }
+        }
+
+        /// <summary>
+        /// Subscribes to the broadcasts of <paramref name="policies"/> (all, Guid.Empty, when none), or to alarm updates.
+        /// </summary>
+        public static GenericResult Subscribe(IEnumerable<Guid> policies, bool alarmUpdates, bool mute) => alarmUpdates
+            ? Broadcaster.SubscribeForAlarmUpdate(Name, mute)
+            : Broadcaster.Subscribe(Name, policies.DefaultIfEmpty(Guid.Empty).ToList(), mute);
+
+        public static void Unsubscribe()
+        {
+            try
+            {
+                Broadcaster.Unsubscribe(Name);
+                Console.WriteLine("[Subscriber] unsubscribed");
+            }
+            finally
+            {
+                ((ICommunicationObject)_broadcaster).Abort();
+                _broadcaster = null;
+            }
         }
 
         private static Task Print(string text)
         {
+            Received.Enqueue(text);
             Console.WriteLine("[Subscriber] " + text);
             return Task.CompletedTask;
         }

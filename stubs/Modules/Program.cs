@@ -1,8 +1,10 @@
 // Stand-in modules (stubs/Modules): hosts the stand-ins of App.config's services and reads typed commands from the console.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Configuration;
 using System.Threading;
 using TELTATRA.BusinessCore.ServiceBases;
 using TELTATRA.BusinessCore.WCF;
@@ -36,6 +38,7 @@ namespace TELTATRA.Modules.StandIns
             SourceRuntime.AddCommands();
             NotifierRuntime.AddCommands();
             AlarmSubscriber.AddCommands();
+            DispatcherClients.AddCommands();
             Command("help", "help: lists the commands", args =>
             {
                 foreach (var command in Commands.Values)
@@ -69,6 +72,25 @@ namespace TELTATRA.Modules.StandIns
                 return;
             // Input ended (e.g. run in the background): keep serving until the process is stopped.
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Calls each endpoint of the stand-ins' configuration named <paramref name="name"/>, <paramref name="name"/>#2, … (one per Dispatcher); a failed call is printed.
+        /// </summary>
+        public static void CallEach<T>(string name, Action<T> call)
+        {
+            var section = (ClientSection)ConfigurationManager.GetSection("system.serviceModel/client");
+            foreach (var endpoint in section.Endpoints.Cast<ChannelEndpointElement>().Where(e => e.Name == name || e.Name.StartsWith(name + "#")))
+            {
+                try
+                {
+                    Call(endpoint.Name, call);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine($"{endpoint.Name} ({endpoint.Address}) failed: {ex.Message}");
+                }
+            }
         }
 
         /// <summary>

@@ -25,11 +25,11 @@ namespace TELTATRA.Modules.StandIns
             Program.Command("change", "change <name> active|inactive|ack|unack|suppress|unsuppress|condition [actor]: a changed event of the alarm", args =>
                 Change(args[0], args[1], args.Length > 2 ? args[2] : "operator"));
             Program.Command("expire", "expire <name>: the alarm has left the source", args =>
-                Program.Call<IEventSink>("EventSink", sink => sink.ExpireAlarm(IdOf(args[0]))));
+                Program.CallEach<IEventSink>("EventSink", sink => sink.ExpireAlarm(IdOf(args[0]))));
             Program.Command("invalidate", "invalidate <name>: the alarm's events are no longer valid", args =>
-                Program.Call<IEventSink>("EventSink", sink => sink.InvalidateEvent(IdOf(args[0]))));
+                Program.CallEach<IEventSink>("EventSink", sink => sink.InvalidateEvent(IdOf(args[0]))));
             Program.Command("invalidateall", "invalidateall: every event of this source link is no longer valid", args =>
-                Program.Call<IEventSink>("EventSink", sink => sink.InvalidateAllEvents(SourceType, "Plant", "Link1")));
+                Program.CallEach<IEventSink>("EventSink", sink => sink.InvalidateAllEvents(SourceType, "Plant", "Link1")));
             Program.Command("alarms", "alarms: the source's alarms and their states", args =>
             {
                 foreach (var alarm in Alarms)
@@ -92,7 +92,7 @@ namespace TELTATRA.Modules.StandIns
         private static void Send(string name)
         {
             var (policy, alarm) = Alarms[name];
-            Program.Call<IEventSink>("EventSink", sink => sink.DispatchEvent(policy, alarm));
+            Program.CallEach<IEventSink>("EventSink", sink => sink.DispatchEvent(policy, alarm));
             Console.WriteLine($"[Source] sent {Describe(alarm)}");
         }
 

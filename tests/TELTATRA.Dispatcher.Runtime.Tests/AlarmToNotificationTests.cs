@@ -14,18 +14,12 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
     [Collection(RuntimeCollection.Name)]
     public class AlarmToNotificationTests
     {
-        private static string NewAlarm(string name, Guid policy, int severity = 300, params Guid[] labels)
+        internal static string NewAlarm(string name, Guid policy, int severity = 300, params Guid[] labels)
         {
             name += "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
             StandIns.SourceRuntime.NewAlarm(name, policy, severity, labels);
             return name;
         }
-
-        private static void OnEventSink(Action<IEventSink> call) => RuntimeFixture.Call<IEventSink, bool>("EventSink", sink =>
-        {
-            call(sink);
-            return true;
-        });
 
         [Fact]
         public void PolicyOfANewAlarmRunsItsTacticWithTheAlarmsLabels()
@@ -103,15 +97,11 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             var alarm = NewAlarm("renotify", TestData.RenotifyPolicy);
             RuntimeFixture.Received(alarm, r => r.Any());
 
-            RuntimeFixture.Call<IDispatcherRuntime, bool>("DispatcherRuntime", dispatcher =>
-            {
-                dispatcher.SubscribeRenotifications(TestData.VoiceC, "Voice", StandIns.SourceRuntime.IdOf(alarm));
-                return true;
-            });
+            RuntimeFixture.Call<IDispatcherRuntime>("DispatcherRuntime", dispatcher => dispatcher.SubscribeRenotifications(TestData.VoiceC, "Voice", StandIns.SourceRuntime.IdOf(alarm)));
 
             var received = RuntimeFixture.Received(alarm, r => r.Any(n => n.Module == "Voice"));
             Assert.Contains(received, r => r.Module == "Voice" && r.Event.StrategyInfo.BlockIdentifier.StartsWith("Re-notify", StringComparison.Ordinal));
-            OnEventSink(sink => sink.InvalidateEvent(StandIns.SourceRuntime.IdOf(alarm)));
+            RuntimeFixture.Call<IEventSink>("EventSink", sink => sink.InvalidateEvent(StandIns.SourceRuntime.IdOf(alarm)));
         }
 
         [Theory]
@@ -128,12 +118,12 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             {
                 StandIns.SourceRuntime.Change(alarm, "ack");
                 StandIns.SourceRuntime.Change(alarm, "inactive");
-                OnEventSink(sink => sink.ExpireAlarm(id));
+                RuntimeFixture.Call<IEventSink>("EventSink", sink => sink.ExpireAlarm(id));
             }
             else if (action == "invalidate")
-                OnEventSink(sink => sink.InvalidateEvent(id));
+                RuntimeFixture.Call<IEventSink>("EventSink", sink => sink.InvalidateEvent(id));
             else
-                OnEventSink(sink => sink.InvalidateAllEvents(id.SourceType, id.SubSystem, id.LinkName));
+                RuntimeFixture.Call<IEventSink>("EventSink", sink => sink.InvalidateAllEvents(id.SourceType, id.SubSystem, id.LinkName));
 
             var received = RuntimeFixture.Received(alarm, r => r.Count > 1);
             Assert.Equal(("Email", operation), (received.Last().Module, received.Last().Operation));

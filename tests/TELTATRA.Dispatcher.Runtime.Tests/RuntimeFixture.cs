@@ -53,9 +53,19 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
         /// <summary>
         /// Calls the runtime's service at <paramref name="path"/> over WCF.
         /// </summary>
+        public static void Call<TContract>(string path, Action<TContract> call) => Call<TContract, bool>(path, service =>
+        {
+            call(service);
+            return true;
+        });
+
+        /// <summary>
+        /// Calls the runtime's service at <paramref name="path"/> over WCF.
+        /// </summary>
         public static TResult Call<TContract, TResult>(string path, Func<TContract, TResult> call)
         {
             var factory = new ChannelFactory<TContract>(new BasicHttpBinding(), "http://127.0.0.1:18610/" + path);
+            MonoTaskOperations.ApplyToClient(factory.Endpoint);
             try
             {
                 return call(factory.CreateChannel());
@@ -74,17 +84,19 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             Func<List<(string Module, string Operation, Guid ConnectionId, NotificationEvent Event)>, bool> until)
         {
             var id = StandIns.SourceRuntime.IdOf(alarm);
-            List<(string, string, Guid, NotificationEvent)> received;
-            var deadline = DateTime.Now.AddSeconds(15);
-            do
-            {
-                received = StandIns.NotifierRuntime.Received.Where(r => id.Equals(r.AlarmId)).Select(r => (r.Module, r.Operation, r.ConnectionId, r.Event)).ToList();
-                if (until(received))
-                    break;
-                Thread.Sleep(100);
-            }
-            while (DateTime.Now < deadline);
+            List<(string, string, Guid, NotificationEvent)> received = null;
+            Until(() => until(received = StandIns.NotifierRuntime.Received.Where(r => id.Equals(r.AlarmId)).Select(r => (r.Module, r.Operation, r.ConnectionId, r.Event)).ToList()));
             return received;
+        }
+
+        /// <summary>
+        /// Waits until <paramref name="condition"/> holds, or 15 seconds have passed.
+        /// </summary>
+        public static void Until(Func<bool> condition)
+        {
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (!condition() && DateTime.Now < deadline)
+                Thread.Sleep(100);
         }
 
         /// <summary>

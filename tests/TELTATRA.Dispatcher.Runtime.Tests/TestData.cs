@@ -22,7 +22,8 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
         public static readonly Guid EmailPolicy = new Guid("10000000-0000-0000-0000-000000000001"), FlowPolicy = new Guid("10000000-0000-0000-0000-000000000002"),
             EngineersPolicy = new Guid("10000000-0000-0000-0000-000000000003"), CalloutPolicy = new Guid("10000000-0000-0000-0000-000000000004"),
             RenotifyPolicy = new Guid("10000000-0000-0000-0000-000000000005"), ExpirePolicy = new Guid("10000000-0000-0000-0000-000000000006"),
-            SimplifiedPolicy = new Guid("10000000-0000-0000-0000-000000000007");
+            SimplifiedPolicy = new Guid("10000000-0000-0000-0000-000000000007"), ReportPolicy = new Guid("10000000-0000-0000-0000-000000000008");
+        public static readonly Guid ReportAndAck = new Guid("20000000-0000-0000-0000-000000000004"), Report = new Guid("a0000000-0000-0000-0000-000000000001");
 
         private static int _id;
 
@@ -61,6 +62,15 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
                 Link(start, "Out", delay), Link(delay, "Out", loop), Link(loop, "Again", sub), Link(sub, "Out", loop), Link(loop, "Exit", severe),
                 Link(severe, "Severe", sms), Link(severe, "Mild", voice), Link(sms, "Out", end), Link(voice, "Out", end) } });
 
+            // Report and ack: a report to e-mail A, the same report to the engineers on duty, then the alarm acknowledged at its source.
+            var first = Block(items, ReportAndAck, new StartBlockDto { OutPort = "Out" });
+            var report = Block(items, ReportAndAck, new ReportBlockDto { OutPort = "Out", ConnectionId = EmailA, ConnectionType = "Email", ReportId = Report });
+            var reportAll = Block(items, ReportAndAck, new ReportAllBlockDto { OutPort = "Out", RoleId = Engineers, ReportId = Report });
+            var ack = Block(items, ReportAndAck, new AckBlockDto { OutPort = "Out", Comment = "Reported" });
+            var last = Block(items, ReportAndAck, new EndBlockDto());
+            items.Add(new TacticDto { Id = ReportAndAck, Name = "Report and ack", Links = new List<BlockToBlockDto> {
+                Link(first, "Out", report), Link(report, "Out", reportAll), Link(reportAll, "Out", ack), Link(ack, "Out", last) } });
+
             items.Add(new BasicTacticDto { Id = Callout, Name = "Callout", InitialDelay = TimeSpan.FromMilliseconds(100), Repeats = 1, RepeatDelay = TimeSpan.FromMilliseconds(200),
                 CalloutEntryCollection = new List<CalloutEntryDto> {
                     new CalloutEntryDto { Id = Next(), Order = 2, ConnectionId = VoiceC, ConnectionType = "Voice" },
@@ -74,6 +84,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             items.Add(Policy(RenotifyPolicy, NotifyEmail, Row("New", "StartTactic", NotifyEmail), Row("Recurrence", "ReNotify", sub: TimeSpan.FromSeconds(1)),
                 Row("Terminal", "StopTacticActionAndExit")));
             items.Add(Policy(ExpirePolicy, NotifyEmail, Row("New", "StartTactic", NotifyEmail)));
+            items.Add(Policy(ReportPolicy, ReportAndAck, Row("New", "StartTactic", ReportAndAck), Row("Terminal", "StopTacticActionAndExit")));
             var simplified = Policy(SimplifiedPolicy, NotifyEmail);
             simplified.IsSimplified = true;
             simplified.StateChangeBehavior = "Renotify";
@@ -86,7 +97,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
 
         private static Guid Next() => new Guid($"f0000000-0000-0000-0000-{++_id:D12}");
 
-        private static GeneralConnectionDto Connection(Guid id, string type, Guid schedule, Guid role) =>
+        internal static GeneralConnectionDto Connection(Guid id, string type, Guid schedule, Guid role) =>
             new GeneralConnectionDto { Id = id, Type = type, Name = $"{type} {id.ToString().Last()}", ConnectionString = $"{type.ToLowerInvariant()}-{id.ToString().Last()}", Schedule = schedule, Roles = new List<Guid> { role } };
 
         private static BlockDto Block(List<DtoBase> items, Guid tactic, BlockDto block)
@@ -105,7 +116,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
         /// <summary>
         /// A tactic of Start, <paramref name="block"/> and End.
         /// </summary>
-        private static void Tactic(List<DtoBase> items, Guid id, string name, BlockDto block)
+        internal static void Tactic(List<DtoBase> items, Guid id, string name, BlockDto block)
         {
             var start = Block(items, id, new StartBlockDto { OutPort = "Out" });
             Block(items, id, block);
@@ -113,11 +124,11 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             items.Add(new TacticDto { Id = id, Name = name, Links = new List<BlockToBlockDto> { Link(start, "Out", block), Link(block, "Out", end) } });
         }
 
-        private static StrategyPolicyDto Row(string condition, string action, Guid? tactic = null, TimeSpan sub = default) =>
+        internal static StrategyPolicyDto Row(string condition, string action, Guid? tactic = null, TimeSpan sub = default) =>
             new StrategyPolicyDto { Id = Next(), Condition = condition, Action = action, SubCondition = sub,
                 TacticAssociation = tactic == null ? null : new StrategyPolicyToTacticDto { Id = Next(), TacticId = tactic.Value } };
 
-        private static NotificationPolicyDto Policy(Guid id, Guid tactic, params StrategyPolicyDto[] rows) =>
+        internal static NotificationPolicyDto Policy(Guid id, Guid tactic, params StrategyPolicyDto[] rows) =>
             new NotificationPolicyDto { Id = id, Name = "Policy " + id.ToString().Substring(0, 8), TacticId = tactic, StateChangeBehavior = "None",
                 ActiveUnack = true, ActiveAck = true, InactiveUnack = true, InactiveAck = true, PolicyCollection = rows.ToList() };
     }

@@ -82,6 +82,7 @@ namespace TELTATRA.Dispatcher.Runtime
         private async Task<GenericResult> BuildRuntimeCache()
         {
             DbPruner.Singleton.Start();
+            _ = StrategyInstanceManager.Singleton; // takes standby and reset requests from the start
 
             var results = await Task.WhenAll(NotificationPolicyCache.Singleton.RefreshAll(),
                 Cache.BasicTacticCache.Singleton.RefreshAll(), Cache.TacticCache.Singleton.RefreshAll(),

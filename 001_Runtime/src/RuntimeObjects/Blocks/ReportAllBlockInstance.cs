@@ -266,7 +266,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                             continue;
                         }
 
-						if (Route(reportId, connection.Id, connection.Type, blockIdentifierPrefix, blockDescription, eventData, callback))
+						if (Route(reportId, connection.Id, connection.Type, blockIdentifierPrefix + eligibleConnections.IndexOf(connection), blockDescription, eventData, callback))
 						{
 							if (_block.IsSynchronous == false)
 							{

@@ -30,7 +30,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 		private readonly Dictionary<Guid, List<Subscriber>> _subscriptions = new Dictionary<Guid, List<Subscriber>>();
 		private readonly Dictionary<UniqueAlarmId, List<string>> _alarmIdSubscriptions = new Dictionary<UniqueAlarmId, List<string>>();
 
-		private bool _isInStandby;
+		private bool _isInStandby = !Helpers.StandbyStateManager.Singleton.IsActive;
 
 		private BroadcastManager()
 		{
