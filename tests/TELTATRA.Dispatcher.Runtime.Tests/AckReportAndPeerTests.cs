@@ -79,11 +79,12 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
                 var alarm = AlarmToNotificationTests.NewAlarm("lead", TestData.EmailPolicy);
                 var notification = RuntimeFixture.Received(alarm, r => r.Any()).Single().Event.Id.ToString();
                 AlarmToNotificationTests.NewAlarm("leadreport", TestData.ReportPolicy);
+                AlarmToNotificationTests.NewAlarm("leadreport", TestData.ReportPolicy);
 
-                RuntimeFixture.Until(() => PeerDispatcher.Told.Count(t => t.StartsWith("Report", StringComparison.Ordinal)) >= 3);
+                RuntimeFixture.Until(() => PeerDispatcher.Told.Count(t => t.StartsWith("Report", StringComparison.Ordinal)) >= 6);
 
                 Assert.Contains("Notification " + notification, PeerDispatcher.Told);
-                Assert.Equal(3, PeerDispatcher.Told.Where(t => t.StartsWith("Report", StringComparison.Ordinal)).Distinct().Count());
+                Assert.Equal(6, PeerDispatcher.Told.Where(t => t.StartsWith("Report", StringComparison.Ordinal)).Distinct().Count());
             }
             finally
             {

@@ -276,7 +276,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                 // Always mark it as a failed notification until proven otherwise.
                 _isNotificationSuccessful = false;
 
-                ReportProxy.PushReport(new ConnectionInfo(connectionId, connectionType), reportId, currentBlockIdentifier);
+                ReportProxy.PushReport(new ConnectionInfo(connectionId, connectionType), reportId, $"{eventData.AlarmEvent.UniqueAlarmId}/{currentBlockIdentifier}");
 
                 var message = $"{blockDescription} Requested report Id {connectionId}, Type {connectionType}";
 

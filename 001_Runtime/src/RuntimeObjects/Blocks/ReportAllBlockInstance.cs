@@ -340,7 +340,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                  {
                      this._isNotificationSuccessful = false;
 
-                     ReportProxy.PushReport(new ConnectionInfo(connectionId, connectionType), reportId, currentBlockIdentifier);
+                     ReportProxy.PushReport(new ConnectionInfo(connectionId, connectionType), reportId, $"{eventData.AlarmEvent.UniqueAlarmId}/{currentBlockIdentifier}");
                      
                      var deliveryStatus = $"{blockDescription}{Resources.DispatcherStringResources.WhiteCharacter_Space}{string.Format("Requested report Id {0}, Type {1}", connectionId, connectionType)}";
                      Logger.Log(
