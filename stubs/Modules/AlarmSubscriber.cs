@@ -24,18 +24,12 @@ namespace TELTATRA.Modules.StandIns
 
         public static void AddCommands()
         {
-            Program.Command("subscribe", "subscribe [policyId ...|alarms] [mute]: subscribes to broadcasts of those policies (all, Guid.Empty, when none), or to alarm updates", args =>
-            {
-                var result = Subscribe(args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse), args.Contains("alarms", StringComparer.OrdinalIgnoreCase),
-                    args.Contains("mute", StringComparer.OrdinalIgnoreCase));
-                Console.WriteLine($"[Subscriber] subscribe: {(result.Succeeded ? "succeeded" : result.Error)}");
-            });
+            Program.Command("subscribe", "subscribe [policyId ...] [mute]: subscribes to the broadcasts of those policies (all, Guid.Empty, when none)", args =>
+                Print("subscribe", Subscribe(args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse), args.Contains("mute", StringComparer.OrdinalIgnoreCase))));
+            Program.Command("watch", "watch <alarm> [<alarm> ...]: subscribes to the updates of those alarms of the source stand-in", args =>
+                Print("watch", SubscribeForAlarms(args.Select(SourceRuntime.IdOf))));
             Program.Command("alive", "alive: asks whether the subscription is alive", args => Console.WriteLine($"[Subscriber] alive: {Broadcaster.IsSubscriptionAlive(Name)}"));
-            Program.Command("testconnection", "testconnection: asks the broadcaster to call back", args =>
-            {
-                var result = Broadcaster.TestConnection();
-                Console.WriteLine($"[Subscriber] test connection: {(result.Succeeded ? "succeeded" : result.Error)}");
-            });
+            Program.Command("testconnection", "testconnection: asks the broadcaster to call back", args => Print("test connection", Broadcaster.TestConnection()));
             Program.Command("unsubscribe", "unsubscribe: ends the subscription", args => Unsubscribe());
         }
 
@@ -53,11 +47,21 @@ namespace TELTATRA.Modules.StandIns
         }
 
         /// <summary>
-        /// Subscribes to the broadcasts of <paramref name="policies"/> (all, Guid.Empty, when none), or to alarm updates.
+        /// Subscribes to the broadcasts of <paramref name="policies"/> (all, Guid.Empty, when none).
         /// </summary>
-        public static GenericResult Subscribe(IEnumerable<Guid> policies, bool alarmUpdates, bool mute) => alarmUpdates
-            ? Broadcaster.SubscribeForAlarmUpdate(Name, mute)
-            : Broadcaster.Subscribe(Name, policies.DefaultIfEmpty(Guid.Empty).ToList(), mute);
+        public static GenericResult Subscribe(IEnumerable<Guid> policies, bool mute) =>
+            Broadcaster.Subscribe(Name, policies.DefaultIfEmpty(Guid.Empty).ToList(), mute);
+
+        /// <summary>
+        /// Subscribes to the updates of the alarms <paramref name="alarms"/>.
+        /// </summary>
+        public static GenericResult SubscribeForAlarms(IEnumerable<UniqueAlarmId> alarms)
+        {
+            var result = Broadcaster.SubscribeForAlarmUpdate(Name, false);
+            foreach (var alarm in alarms)
+                result.Succeeded &= Broadcaster.AddSubscriptionForAlarmId(Name, alarm);
+            return result;
+        }
 
         public static void Unsubscribe()
         {
@@ -72,6 +76,9 @@ namespace TELTATRA.Modules.StandIns
                 _broadcaster = null;
             }
         }
+
+        private static void Print(string request, GenericResult result) =>
+            Console.WriteLine($"[Subscriber] {request}: {(result.Succeeded ? "succeeded" : result.Error)}");
 
         private static Task Print(string text)
         {

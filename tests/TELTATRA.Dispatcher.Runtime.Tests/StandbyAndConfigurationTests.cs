@@ -28,14 +28,18 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
 
         private static void Tell(Action<IDispatcherConfiguration> call) => RuntimeFixture.Call("DispatcherConfiguration", call);
 
-        [Fact]
-        public void SubscriberReceivesTheBroadcastsOfItsPoliciesUntilItUnsubscribes()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SubscriberReceivesTheBroadcastsOfItsPoliciesOrAlarmsUntilItUnsubscribes(bool byAlarm)
         {
-            Assert.True(StandIns.AlarmSubscriber.Subscribe(new[] { TestData.ExpirePolicy }, false, false).Succeeded);
+            var alarm = AlarmToNotificationTests.NewAlarm("broadcast", TestData.ExpirePolicy);
+            var id = StandIns.SourceRuntime.IdOf(alarm);
+            RuntimeFixture.Received(alarm, r => r.Any());
+            Assert.True((byAlarm ? StandIns.AlarmSubscriber.SubscribeForAlarms(new[] { id }) : StandIns.AlarmSubscriber.Subscribe(new[] { TestData.ExpirePolicy }, false)).Succeeded);
             try
             {
-                var alarm = AlarmToNotificationTests.NewAlarm("broadcast", TestData.ExpirePolicy);
-                var id = StandIns.SourceRuntime.IdOf(alarm);
+                StandIns.SourceRuntime.Change(alarm, "ack");
                 RuntimeFixture.Until(() => Broadcast("ProcessNotification " + alarm));
                 RuntimeFixture.Call<IEventSink>("EventSink", sink => sink.InvalidateEvent(id));
 
@@ -56,7 +60,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
         [Fact]
         public void InStandbyNotificationsReportsAndAcksAreHeldAndSubscribersAreTold()
         {
-            StandIns.AlarmSubscriber.Subscribe(new Guid[0], false, false);
+            StandIns.AlarmSubscriber.Subscribe(new Guid[0], false);
             var reports = AckReportAndPeerTests.Reports().Count;
             RuntimeFixture.Call<IStandbyActivate>("StandbyActivate", standby => standby.SetStandby());
             try
