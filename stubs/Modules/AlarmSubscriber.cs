@@ -25,11 +25,11 @@ namespace TELTATRA.Modules.StandIns
         public static void AddCommands()
         {
             Program.Command("subscribe", "subscribe [policyId ...] [mute]: subscribes to the broadcasts of those policies (all, Guid.Empty, when none)", args =>
-                Print("subscribe", Subscribe(args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse), args.Contains("mute", StringComparer.OrdinalIgnoreCase))));
+                Program.Print("Subscriber", "subscribe", Subscribe(args.Where(a => Guid.TryParse(a, out _)).Select(Guid.Parse), args.Contains("mute", StringComparer.OrdinalIgnoreCase))));
             Program.Command("watch", "watch <alarm> [<alarm> ...]: subscribes to the updates of those alarms of the source stand-in", args =>
-                Print("watch", SubscribeForAlarms(args.Select(SourceRuntime.IdOf))));
+                Program.Print("Subscriber", "watch", SubscribeForAlarms(args.Select(SourceRuntime.IdOf))));
             Program.Command("alive", "alive: asks whether the subscription is alive", args => Console.WriteLine($"[Subscriber] alive: {Broadcaster.IsSubscriptionAlive(Name)}"));
-            Program.Command("testconnection", "testconnection: asks the broadcaster to call back", args => Print("test connection", Broadcaster.TestConnection()));
+            Program.Command("testconnection", "testconnection: asks the broadcaster to call back", args => Program.Print("Subscriber", "test connection", Broadcaster.TestConnection()));
             Program.Command("unsubscribe", "unsubscribe: ends the subscription", args => Unsubscribe());
         }
 
@@ -76,9 +76,6 @@ namespace TELTATRA.Modules.StandIns
                 _broadcaster = null;
             }
         }
-
-        private static void Print(string request, GenericResult result) =>
-            Console.WriteLine($"[Subscriber] {request}: {(result.Succeeded ? "succeeded" : result.Error)}");
 
         private static Task Print(string text)
         {

@@ -16,7 +16,7 @@ namespace TELTATRA.Modules.StandIns
             Program.Command("ack", "ack <name> [comment]: a user asks the Dispatcher (AlarmAction) to acknowledge the alarm", args =>
             {
                 var request = new AckRequestData { AlarmId = SourceRuntime.IdOf(args[0]), Actor = "operator", Comment = string.Join(" ", args.Skip(1)) };
-                Program.Call<IAlarmAction>("AlarmAction", action => Print("ack", action.RequestAck(request).Result));
+                Program.Call<IAlarmAction>("AlarmAction", action => Program.Print("User", "ack", action.RequestAck(request).Result));
             });
             Program.Command("shelve", "shelve [un] [group]: asks the Dispatcher (AlarmAction) to shelve, unshelve, shelve a group or unshelve a group", args =>
                 Program.Call<IAlarmAction>("AlarmAction", action =>
@@ -25,7 +25,7 @@ namespace TELTATRA.Modules.StandIns
                     var result = group
                         ? (un ? action.UnshelveGroup(new ShelveGroupRequestData()) : action.ShelveGroup(new ShelveGroupRequestData()))
                         : (un ? action.Unshelve(new ShelveRequestData()) : action.Shelve(new ShelveRequestData()));
-                    Print($"{(un ? "unshelve" : "shelve")}{(group ? " group" : "")}", result.Result);
+                    Program.Print("User", $"{(un ? "unshelve" : "shelve")}{(group ? " group" : "")}", result.Result);
                 }));
             Program.Command("standby", "standby: switches the Dispatcher to standby (StandbyActivate.SetStandby)", args =>
                 Program.Call<IStandbyActivate>("StandbyActivate", standby => standby.SetStandby()));
@@ -48,8 +48,5 @@ namespace TELTATRA.Modules.StandIns
             Program.Command("refresh", "refresh: asks the Dispatcher (RuntimeInfo) to refresh its service endpoint cache", args =>
                 Program.Call<IRuntimeInfo>("RuntimeInfo", info => info.RefreshServiceCache().Wait()));
         }
-
-        private static void Print(string request, GenericResult result) =>
-            Console.WriteLine($"[User] {request}: {(result.Succeeded ? "succeeded" : result.Error)}");
     }
 }

@@ -1,11 +1,11 @@
 // Stand-in modules (stubs/Modules): hosts the stand-ins of App.config's services and reads typed commands from the console.
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.ServiceModel;
-using System.ServiceModel.Configuration;
 using System.Threading;
+using TELTATRA.BusinessCore.Discovery;
+using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.BusinessCore.ServiceBases;
 using TELTATRA.BusinessCore.WCF;
 
@@ -79,8 +79,9 @@ namespace TELTATRA.Modules.StandIns
         /// </summary>
         public static void CallEach<T>(string name, Action<T> call)
         {
-            var section = (ClientSection)ConfigurationManager.GetSection("system.serviceModel/client");
-            foreach (var endpoint in section.Endpoints.Cast<ChannelEndpointElement>().Where(e => e.Name == name || e.Name.StartsWith(name + "#")))
+            var module = new ModuleInformation(string.Empty, name);
+            var endpoints = ServiceEndpointCache.Singleton.GetEndpointNames(typeof(T), module).Zip(ServiceEndpointCache.Singleton.GetAddresses(typeof(T), module), (n, a) => (Name: n, Address: a));
+            foreach (var endpoint in endpoints)
             {
                 try
                 {
@@ -92,6 +93,12 @@ namespace TELTATRA.Modules.StandIns
                 }
             }
         }
+
+        /// <summary>
+        /// Prints the answer of <paramref name="module"/>'s <paramref name="request"/>.
+        /// </summary>
+        public static void Print(string module, string request, GenericResult result) =>
+            Console.WriteLine($"[{module}] {request}: {(result.Succeeded ? "succeeded" : result.Error)}");
 
         /// <summary>
         /// Calls the endpoint of the stand-ins' configuration named <paramref name="endpointName"/>.
