@@ -1,8 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using TELTATRA.BusinessCore.Interfaces;
 using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.Dispatcher.Log;
+using TELTATRA.Dispatcher.Runtime.Cache;
+using TELTATRA.Dispatcher.Runtime.RuntimeObjects;
+using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers;
+using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies;
+using TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics;
 using Xunit;
 using StandIns = TELTATRA.Modules.StandIns;
 
@@ -81,14 +88,45 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             Assert.DoesNotContain(received, r => r.ConnectionId == TestData.OffDutyEmailD);
         }
 
-        [Fact]
-        public void BasicTacticCallsItsEntriesInOrderAndRepeats()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void BasicTacticCallsItsEntriesInOrderAndRepeats(bool restarted)
         {
             var alarm = NewAlarm("callout", TestData.CalloutPolicy);
+            if (restarted)
+            {
+                // Restarted during the delay before its repeat: the first run stops, and the new one calls the list twice.
+                RuntimeFixture.Received(alarm, r => r.Count >= 2);
+                StandIns.SourceRuntime.Change(alarm, "condition");
+            }
 
-            var received = RuntimeFixture.Received(alarm, r => r.Count >= 4);
+            RuntimeFixture.Received(alarm, r => r.Count >= (restarted ? 6 : 4));
+            if (restarted)
+                Thread.Sleep(3000); // longer than the delay before a repeat, so a first run that goes on is seen
 
-            Assert.Equal(new[] { "Email", "Voice", "Email", "Voice" }, received.Select(r => r.Module));
+            Assert.Equal(restarted ? new[] { "Email", "Voice", "Email", "Voice", "Email", "Voice" } : new[] { "Email", "Voice", "Email", "Voice" },
+                RuntimeFixture.Received(alarm, r => true).Select(r => r.Module));
+        }
+
+        [Fact]
+        public void TacticThatHasNotStartedIsStoppedAndRestarted()
+        {
+            var now = DateTime.Now;
+            var alarm = new AlarmEvent
+            {
+                UniqueAlarmId = new UniqueAlarmId { SourceType = "Source", SubSystem = "Plant", LinkName = "Link1", AlarmLifetimeId = "restart-" + Guid.NewGuid() },
+                Alarm = new AlarmInfo { Name = "restart" }, Condition = new ConditionInfo { Name = "HI" }, State = new AlarmState { IsActive = true },
+                Changes = new AlarmChanges { LastStateChangeTime = now }, Vtq = new Vtq { EventTime = now }, ActiveTime = now, Labels = new List<LabelInfo>()
+            };
+            var tactic = TacticFactory.CreateTactic(TestData.NotifyEmail, "Restart", new Barrier(0), c => { }, new RenotificationSynchronizer(),
+                new NotificationFilterCondition(NotificationPolicyCache.Singleton.GetItem(TestData.EmailPolicy)));
+
+            tactic.Stop();
+            tactic.Restart(new SynchronizedAlarmEvent(alarm));
+
+            RuntimeFixture.Until(() => StandIns.NotifierRuntime.Received.Any(r => alarm.UniqueAlarmId.Equals(r.AlarmId)));
+            Assert.Contains(StandIns.NotifierRuntime.Received, r => alarm.UniqueAlarmId.Equals(r.AlarmId) && r.Module == "Email");
         }
 
         [Fact]

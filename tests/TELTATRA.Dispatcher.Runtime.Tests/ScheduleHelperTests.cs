@@ -36,8 +36,9 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             return schedule.Id;
         }
 
-        private static RecurrenceDto Every(string frequency, string days = "AllDays", int? dayOfMonth = null) =>
-            new RecurrenceDto { Id = Guid.NewGuid(), Frequency = frequency, Interval = 1, DaysOfWeekMask = days, DayOfMonth = dayOfMonth, FirstDayOfWeek = DayOfWeek.Sunday };
+        private static RecurrenceDto Every(string frequency, string days = "AllDays", int? dayOfMonth = null, int interval = 1, int? dayOrdinal = null, int monthOfYear = 0) =>
+            new RecurrenceDto { Id = Guid.NewGuid(), Frequency = frequency, Interval = interval, DaysOfWeekMask = days, DayOfMonth = dayOfMonth, FirstDayOfWeek = DayOfWeek.Sunday,
+                DayOrdinal = dayOrdinal, MonthOfYear = monthOfYear };
 
         public static IEnumerable<object[]> Cases()
         {
@@ -50,6 +51,11 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             yield return new object[] { new DateTime(2026, 1, 5, 9, 0, 0), 8, Every("Weekly", "Monday, Wednesday"), Wednesday.AddDays(1).AddHours(10), false };
             yield return new object[] { new DateTime(2026, 1, 15, 6, 0, 0), 12, Every("Monthly", dayOfMonth: 15), new DateTime(2026, 3, 15, 12, 0, 0), true };
             yield return new object[] { new DateTime(2026, 1, 15, 6, 0, 0), 12, Every("Monthly", dayOfMonth: 15), new DateTime(2026, 3, 16, 12, 0, 0), false };
+            // every other year: on 15 March, and on the third Wednesday of March
+            yield return new object[] { new DateTime(2024, 3, 15, 6, 0, 0), 12, Every("Yearly", dayOfMonth: 15, interval: 2), new DateTime(2025, 3, 15, 12, 0, 0), false };
+            yield return new object[] { new DateTime(2024, 3, 15, 6, 0, 0), 12, Every("Yearly", dayOfMonth: 15, interval: 2), new DateTime(2026, 3, 15, 12, 0, 0), true };
+            yield return new object[] { new DateTime(2024, 3, 20, 8, 0, 0), 8, Every("Yearly", "Wednesday", interval: 2, dayOrdinal: 3, monthOfYear: 3), new DateTime(2025, 3, 19, 10, 0, 0), false };
+            yield return new object[] { new DateTime(2024, 3, 20, 8, 0, 0), 8, Every("Yearly", "Wednesday", interval: 2, dayOrdinal: 3, monthOfYear: 3), Wednesday.AddDays(14).AddHours(10), true };
         }
 
         [Theory]

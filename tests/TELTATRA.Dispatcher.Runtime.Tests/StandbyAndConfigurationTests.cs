@@ -9,10 +9,12 @@ using TELTATRA.BusinessCore.Discovery;
 using TELTATRA.BusinessCore.DTOs;
 using TELTATRA.BusinessCore.Interfaces;
 using TELTATRA.BusinessCore.MessageData;
+using TELTATRA.Dispatcher.Business.Resources;
 using TELTATRA.Dispatcher.Log;
 using TELTATRA.Dispatcher.Runtime.Cache;
 using TELTATRA.Dispatcher.Runtime.Helpers;
 using TELTATRA.Dispatcher.Runtime.NotifierRuntime;
+using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies;
 using Xunit;
 using StandIns = TELTATRA.Modules.StandIns;
 
@@ -85,6 +87,18 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             StandIns.AlarmSubscriber.Unsubscribe();
             Assert.True(Broadcast("NotifyStandbyMode active"));
             Assert.True(StandbyStateManager.Singleton.IsActive);
+        }
+
+        [Fact]
+        public void ActiveWithResetTerminatesEveryStrategy()
+        {
+            var alarm = AlarmToNotificationTests.NewAlarm("reset", TestData.ExpirePolicy);
+            RuntimeFixture.Received(alarm, r => r.Any());
+            new StrategyInstanceManager().Dispose(); // a manager that is gone takes no more requests
+
+            RuntimeFixture.Call<IStandbyActivate>("StandbyActivate", standby => standby.SetActive(true));
+
+            Assert.Contains(AckReportAndPeerTests.Log(alarm), e => e.Kind == "Policy" && e.Text.StartsWith(DispatcherStringResources.Message_StandbyActiveTransition, StringComparison.Ordinal));
         }
 
         [Fact]

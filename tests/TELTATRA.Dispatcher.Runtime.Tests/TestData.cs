@@ -71,7 +71,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             items.Add(new TacticDto { Id = ReportAndAck, Name = "Report and ack", Links = new List<BlockToBlockDto> {
                 Link(first, "Out", report), Link(report, "Out", reportAll), Link(reportAll, "Out", ack), Link(ack, "Out", last) } });
 
-            items.Add(new BasicTacticDto { Id = Callout, Name = "Callout", InitialDelay = TimeSpan.FromMilliseconds(100), Repeats = 1, RepeatDelay = TimeSpan.FromMilliseconds(200),
+            items.Add(new BasicTacticDto { Id = Callout, Name = "Callout", InitialDelay = TimeSpan.FromMilliseconds(100), Repeats = 1, RepeatDelay = TimeSpan.FromSeconds(2),
                 CalloutEntryCollection = new List<CalloutEntryDto> {
                     new CalloutEntryDto { Id = Next(), Order = 2, ConnectionId = VoiceC, ConnectionType = "Voice" },
                     new CalloutEntryDto { Id = Next(), Order = 1, ConnectionId = EmailA, ConnectionType = "Email" } } });
@@ -80,7 +80,8 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             items.Add(Policy(EmailPolicy, NotifyEmail, Row("New", "StartTactic", NotifyEmail), Row("Terminal", "StopTacticActionAndExit")));
             items.Add(Policy(FlowPolicy, Flow, Row("New", "StartTactic", Flow), Row("Terminal", "StopTacticActionAndExit")));
             items.Add(Policy(EngineersPolicy, NotifyEngineers, Row("New", "StartTactic", NotifyEngineers), Row("Terminal", "StopTacticActionAndExit")));
-            items.Add(Policy(CalloutPolicy, Callout, Row("New", "StartTactic", Callout), Row("Terminal", "StopTacticActionAndExit")));
+            items.Add(Policy(CalloutPolicy, Callout, Row("New", "StartTactic", Callout), Row("ConditionChanged", "RestartTactic", Callout),
+                Row("Terminal", "StopTacticActionAndExit")));
             items.Add(Policy(RenotifyPolicy, NotifyEmail, Row("New", "StartTactic", NotifyEmail), Row("Recurrence", "ReNotify", sub: TimeSpan.FromSeconds(1)),
                 Row("Terminal", "StopTacticActionAndExit")));
             items.Add(Policy(ExpirePolicy, NotifyEmail, Row("New", "StartTactic", NotifyEmail)));

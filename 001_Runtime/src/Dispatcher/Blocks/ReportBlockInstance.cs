@@ -177,6 +177,14 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                 {
                     if (StandbyStateManager.IsActive)
                     {
+                        // Waiting before the worker is queued, so that a worker that is done at once still signals the wait.
+                        // Always mark it as a failed notification until proven otherwise.
+                        lock (_lock)
+                        {
+                            _isWaiting = true;
+                            _isNotificationSuccessful = false;
+                        }
+
                         // If true, a worker thread was queued to call the report REST method.
                         if (Route(reportId, connection.ConnectionId, connection.ConnectionType, outputBlockIdentifier, 
                             description, eventData, callBack))
@@ -190,11 +198,6 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                                 try
                                 {
                                     synchronizer.RemoveWorker();
-                                    lock (_lock)
-                                    {
-                                        _isWaiting = true;
-                                    }
-
                                     var timeout = !tacticInfo.ARE.WaitOne(_block.Timeout);
                                     lock (_lock)
                                     {
@@ -273,9 +276,6 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
         {
             return ThreadPool.QueueUserWorkItem(o =>
             {
-                // Always mark it as a failed notification until proven otherwise.
-                _isNotificationSuccessful = false;
-
                 ReportProxy.PushReport(new ConnectionInfo(connectionId, connectionType), reportId, $"{eventData.AlarmEvent.UniqueAlarmId}/{currentBlockIdentifier}");
 
                 var message = $"{blockDescription} Requested report Id {connectionId}, Type {connectionType}";

@@ -266,6 +266,13 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                             continue;
                         }
 
+                        // Waiting before the worker is queued, so that a worker that is done at once still signals the wait.
+                        lock (_lock)
+                        {
+                            _isWaiting = true;
+                            _isNotificationSuccessful = false;
+                        }
+
 						if (Route(reportId, connection.Id, connection.Type, blockIdentifierPrefix + eligibleConnections.IndexOf(connection), blockDescription, eventData, callback))
 						{
 							if (_block.IsSynchronous == false)
@@ -276,11 +283,6 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
 							try
 							{
 								synchronizer.RemoveWorker();
-
-								lock (_lock)
-								{
-									_isWaiting = true;
-								}
 
 								var timedOut = !tacticInfo.ARE.WaitOne(this._block.Timeout);
 
@@ -338,8 +340,6 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
             return System.Threading.ThreadPool.QueueUserWorkItem(
                  o =>
                  {
-                     this._isNotificationSuccessful = false;
-
                      ReportProxy.PushReport(new ConnectionInfo(connectionId, connectionType), reportId, $"{eventData.AlarmEvent.UniqueAlarmId}/{currentBlockIdentifier}");
                      
                      var deliveryStatus = $"{blockDescription}{Resources.DispatcherStringResources.WhiteCharacter_Space}{string.Format("Requested report Id {0}, Type {1}", connectionId, connectionType)}";

@@ -179,7 +179,8 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                 {
                     eventData.Id = Guid.NewGuid(); // This have to be done in a synchronous way in order to avoid trigerring long 25 secs action by NotifyAll threads. This is caused by the HaveBeenBooted flag being turned off by Notifier.
                     eventData.StrategyInfo.BlockIdentifier = $"{unmodifiedBlockIdentifier}*{index}";
-                    if (NotificationRouter.Route(escalationInfo.ConnectionInfo, eventData, notificationComplete))
+                    var attempt = index; // a late result of an earlier attempt does not end the wait of this one
+                    if (NotificationRouter.Route(escalationInfo.ConnectionInfo, eventData, result => { if (attempt == index) notificationComplete(result); }))
                     {
                         LogDispatchingNotification(eventData, blockDescription, escalationInfo);
 

@@ -705,8 +705,8 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
 
         private DateTime AddYearOrdinal(DateTime start, IRecurrence recurrence)
         {
-            //add a month, then keep adding until you have the right month
-            start = start.AddMonths(1);
+            //skip the years between two occurrences, add a month, then keep adding until you have the right month
+            start = start.AddYears(recurrence.Interval - 1).AddMonths(1);
             while (start.Month != recurrence.MonthOfYear)
                 start = start.AddMonths(1);
 
@@ -766,7 +766,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                         return true;
                     }
                 }
-                start = start.AddYears(1);
+                start = start.AddYears(recurrence.Interval);
             }
             expirationTime = start;
             return false;

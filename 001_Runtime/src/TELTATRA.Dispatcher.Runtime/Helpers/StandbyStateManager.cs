@@ -64,7 +64,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                     if (_isActive.HasValue) return _isActive.Value;
                     try
                     {
-                        _isActive = Convert.ToBoolean(ConfigurationManager.AppSettings["IsActive"]);
+                        _isActive = Convert.ToBoolean(ConfigurationManager.AppSettings["IsActive"] ?? bool.TrueString);
                         return _isActive.Value;
                     }
                     catch (Exception ex)
@@ -82,7 +82,10 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                     lock (_lock)
                     {
                         var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                        config.AppSettings.Settings["IsActive"].Value = value.ToString(CultureInfo.InvariantCulture);
+                        if (config.AppSettings.Settings["IsActive"] == null)
+                            config.AppSettings.Settings.Add("IsActive", value.ToString(CultureInfo.InvariantCulture));
+                        else
+                            config.AppSettings.Settings["IsActive"].Value = value.ToString(CultureInfo.InvariantCulture);
                         config.Save(ConfigurationSaveMode.Modified);
                         ConfigurationManager.RefreshSection("appSettings");
                         _isActive = value;

@@ -41,6 +41,7 @@ namespace TELTATRA.Dispatcher.Runtime
             if (_timer != null)
             {
                 _timer.Change(Timeout.Infinite, Timeout.Infinite);
+                _timer.Dispose();
                 _timer = null;
             }
 
@@ -64,6 +65,7 @@ namespace TELTATRA.Dispatcher.Runtime
             if (_timer != null)
             {
                 _timer.Change(Timeout.Infinite, Timeout.Infinite);
+                _timer.Dispose();
                 _timer = null;
             }
         }

@@ -94,8 +94,9 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
         {
             lock (_leadLock)
             {
-                _isLead = true;
-                _timeoutMultiplier = 1;
+                // Worked out in locals, so that a reader without the lock never sees a value before it is known.
+                var isLead = true;
+                var timeoutMultiplier = 1;
                 try
                 {
                     var hostname = Dns.GetHostName();
@@ -112,8 +113,8 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                     for (var i = 0; i < addresses.Count; i++)
                         if (DiscoveryHelper.MatchesHost(addresses[i].ToString(), hostIpAddresses.ToArray()))
                         {
-                            _timeoutMultiplier = i + 1;
-                            _isLead = 1 == _timeoutMultiplier;
+                            timeoutMultiplier = i + 1;
+                            isLead = 1 == timeoutMultiplier;
                             break;
                         }
                 }
@@ -122,6 +123,8 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                     Logger.LogException(ex, 0);
                 }
 
+                _timeoutMultiplier = timeoutMultiplier;
+                _isLead = isLead;
                 Logger.Log(LogType.Information, 0, _isLead == true ? "Dispatcher is the reporting lead" : "Dispatcher is not the reporting lead");
             }
         }

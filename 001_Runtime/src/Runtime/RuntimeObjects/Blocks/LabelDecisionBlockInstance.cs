@@ -87,7 +87,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                         eventData.StrategyInfo.TacticName);
 
                 Logger.Log($@"A Label Decision Block in the Tactic '{eventData.StrategyInfo.TacticName}' does not appear to be associated with a valid label and will default to executing the true path. Please check your tactic configuration.", LogType.Warning);
-                DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId,eventData.StrategyInfo.TacticName, tacticBlockLogMessage, LogType.Warning);
+                DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId,eventData.StrategyInfo.TacticName, tacticBlockLogMessage + DispatcherStringResources.WhiteCharacter_Space + error, LogType.Warning);
 
                 nextPort = _block.TrueOutPort;
             }

@@ -119,6 +119,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
                         catch (Exception ex)
                         {
                             ex.LogException();
+                            lock (_outstandingNotificationsLock)
+                                _outstandingNotifications.Remove(ed.Id.ToString());
                             DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId, eventData.StrategyInfo.TacticName, ex.Message, LogType.Information);
                             info?.Callback?.Invoke(new NotificationResult
                             {

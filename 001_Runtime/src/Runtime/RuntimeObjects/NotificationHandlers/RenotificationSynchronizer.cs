@@ -38,9 +38,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
                 _pauseCount++;
                 while (_waitingWorkers < _totalWorkers)
                 {
-                    Monitor.Exit(_lock);
                     lock (_cv2)
                     {
+                        Monitor.Exit(_lock);
                         Monitor.Wait(_cv2, 60000);
                     }
                     Monitor.Enter(_lock);
@@ -72,9 +72,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
 
                 while (IsPaused)
                 {
-                    Monitor.Exit(_lock);
                     lock (_cv)
                     {
+                        Monitor.Exit(_lock);
                         Monitor.Wait(_cv, 60000);
                     }
                     Monitor.Enter(_lock);

@@ -103,8 +103,9 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
         {
             lock (_leadLock)
             {
-                _isLead = true;
-                _timeoutMultiplier = 1;
+                // Worked out in locals, so that a reader without the lock never sees a value before it is known.
+                var isLead = true;
+                var timeoutMultiplier = 1;
                 try
                 {
                     var hostname = Dns.GetHostName();
@@ -121,8 +122,8 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                     for (var i = 0; i < addresses.Count; i++)
                         if (DiscoveryHelper.MatchesHost(addresses[i].ToString(), hostIpAddresses.ToArray()))
                         {
-                            _timeoutMultiplier = i + 1;
-                            _isLead = 1 == _timeoutMultiplier;
+                            timeoutMultiplier = i + 1;
+                            isLead = 1 == timeoutMultiplier;
                             break;
                         }
                 }
@@ -131,6 +132,8 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                     Logger.LogException(ex, 0);
                 }
 
+                _timeoutMultiplier = timeoutMultiplier;
+                _isLead = isLead;
                 Logger.Log(LogType.Information, 0, _isLead == true ? "Dispatcher is the lead" : "Dispatcher is not the lead");
             }
         }
@@ -161,11 +164,11 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
 
         private void TimerElapsed(string notificationEventId)
         {
+            Tuple<ConnectionInfo, NotificationEvent> notificationEvent;
+
             lock (_eventLock)
             {
                 Logger.Log(LogType.Warning, 0, "Dispather Notifier Proxy Timer Elapsed - Lead Dispatcher may be unhealthy.");
-
-                Tuple<ConnectionInfo, NotificationEvent> notificationEvent;
 
                 if( _isLead != true )
                 {
@@ -179,9 +182,14 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                 {
                     _notificationEvents.Remove(notificationEventId);
                     StopTimer(notificationEventId);
-                    InvokeNotification(notificationEvent.Item1, notificationEvent.Item2);
-                    InvokeInformNotificationRequested(notificationEventId);
                 }
+            }
+
+            // The notifier and the peers are called without the lock: their calls block, and a peer's call may wait on this lock.
+            if (notificationEvent != null)
+            {
+                InvokeNotification(notificationEvent.Item1, notificationEvent.Item2);
+                InvokeInformNotificationRequested(notificationEventId);
             }
         }
 

@@ -94,6 +94,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
                 catch (Exception ex)
                 {
                     Logger.LogException(ex, DispatcherLogEntryDisplayIds.UserDefinedEvent);
+                    _stack.Push(new TacticInfo { ReturnBlock = returnBlock });
                 }
 
                 if (IsValid)

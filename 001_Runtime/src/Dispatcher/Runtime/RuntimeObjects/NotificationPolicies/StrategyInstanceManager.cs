@@ -177,7 +177,10 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
 
             Logger.Log(LogType.INF, _strategies.IsValid ? "Strategies are Valid" : "Strategies are Invalid");
 
-            StandbyStateManager.Singleton.ResetRequested += (sender, args) => _strategies.TerminateAllStrategies(Business.Resources.DispatcherStringResources.Message_StandbyActiveTransition);
+            // Once each: Initialize runs again on a restart.
+            StandbyStateManager.Singleton.ResetRequested -= HandleResetRequested;
+            StandbyStateManager.Singleton.StandbyStateChange -= HandleStandbyStateChange;
+            StandbyStateManager.Singleton.ResetRequested += HandleResetRequested;
             StandbyStateManager.Singleton.StandbyStateChange += HandleStandbyStateChange;
         }
 
@@ -225,6 +228,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
                 return;
             }
 
+            StandbyStateManager.Singleton.ResetRequested -= HandleResetRequested;
+            StandbyStateManager.Singleton.StandbyStateChange -= HandleStandbyStateChange;
+
             if (_strategies == null)
             {
                 return;
@@ -247,6 +253,14 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
         }
 
         
+
+        /// <summary>
+        ///     Handles the reset requested by the StandbyStateManager: every strategy is terminated.
+        /// </summary>
+        private void HandleResetRequested(object sender, EventArgs args)
+        {
+            _strategies.TerminateAllStrategies(Business.Resources.DispatcherStringResources.Message_StandbyActiveTransition);
+        }
 
         /// <summary>
         ///     Handles the standby state change event from the StandbyStateManager.

@@ -402,6 +402,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
                 if (_executingStrategies.ContainsKey(uniqueAlarmId) && _executingStrategies[uniqueAlarmId].IsTerminalState())
                 {
                     _executingStrategies[uniqueAlarmId].ExpireAlarm(uniqueAlarmId);
+                    _executingStrategies[uniqueAlarmId].Dispose();
                     _executingStrategies.Remove(uniqueAlarmId);
                     return true;
                 }
@@ -711,13 +712,13 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
 
         public bool IsSynchronized => true;
 
-        public object SyncRoot => this;
+        public object SyncRoot => _stateLock;
 
         public IEnumerator GetEnumerator()
         {
             lock (_stateLock)
             {
-                return _executingStrategies.GetEnumerator();
+                return _executingStrategies.ToList().GetEnumerator();
             }
         }
         #endregion

@@ -74,7 +74,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             }
 
             //Restart the tactic.
-            Notify(alarmEvent);
+            Notify(alarmEvent, _cancellationTokenSource.Token);
         }
 
         public bool IsBusy => true;
@@ -149,40 +149,41 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
         /// <param name="alarmEvent">The alarm event that summonsed the tactic.</param>
         private void DoStart(SynchronizedAlarmEvent alarmEvent)
         {
+            var cancellationToken = _cancellationTokenSource.Token;
             if (_configuration.InitialDelay > TimeSpan.Zero)
             {
                 var uniqueAlarmId = alarmEvent.GetAlarmEventSnapshot().UniqueAlarmId;
 
                 DispatcherLogger.LogTacticEvent(uniqueAlarmId, _configuration.Name, string.Format(
                     DispatcherStringResources.BasicTacticInstance_Log_InitialDelay, _configuration.InitialDelay), LogType.Normal);
-                Sleeper.Sleep(_configuration.InitialDelay, _cancellationTokenSource.Token);
+                Sleeper.Sleep(_configuration.InitialDelay, cancellationToken);
                 DispatcherLogger.LogTacticEvent(uniqueAlarmId, _configuration.Name,
                     string.Format(DispatcherStringResources.BasicTacticInstance_Log_InitialDelay_End, _configuration.InitialDelay), LogType.Normal);
             }
 
-            Notify(alarmEvent);
+            Notify(alarmEvent, cancellationToken);
         }
 
-        private void Notify(SynchronizedAlarmEvent eventData)
+        private void Notify(SynchronizedAlarmEvent eventData, CancellationToken cancellationToken)
         {
             try
             {
                 if (eventData != null && _configuration != null && _cancellationTokenSource != null)
                 {
                     var callouts = _configuration.CalloutEntryCollection.OrderBy(o => o.Order).ToList();
-                    for (int r = 0; r < _configuration.Repeats + 1 && !_cancellationTokenSource.Token.IsCancellationRequested; r++)
+                    for (int r = 0; r < _configuration.Repeats + 1 && !cancellationToken.IsCancellationRequested; r++)
                     {
                         //Skip 'repeat' delay on first execution.
                         //Only apply delay where a delay time is provided.
                         if (r != 0 && _configuration.RepeatDelay > TimeSpan.Zero)
                         {
                             // If this attempt has been cancelled then discontinue notification.
-                            if (_cancellationTokenSource.Token.IsCancellationRequested)
+                            if (cancellationToken.IsCancellationRequested)
                             {
                                 return;
                             }
 
-                            Sleeper.Sleep(_configuration.RepeatDelay, _cancellationTokenSource.Token);
+                            Sleeper.Sleep(_configuration.RepeatDelay, cancellationToken);
                         }
 
                         var stepsLeft = callouts.Count;
@@ -191,19 +192,19 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
                             var alarmEventSnapshot = eventData.GetAlarmEventSnapshot();
                             var alarmEvent = new NotificationEvent(alarmEventSnapshot, _strategyInfo){StrategyInfo = { BlockIdentifier = _configuration.Name + "#" + entry.Order}};
                             // If this attempt has been cancelled then discontinue notification.
-                            if (_cancellationTokenSource.Token.IsCancellationRequested)
+                            if (cancellationToken.IsCancellationRequested)
                             {
                                 return;
                             }
 
-                            var notified = Notify(entry, alarmEvent);
+                            var notified = Notify(entry, alarmEvent, cancellationToken);
                             stepsLeft--;
 
                             if ((stepsLeft != 0) && notified && (entry.DelayAfter > TimeSpan.Zero))
                             {
                                 DispatcherLogger.LogTacticEvent(alarmEventSnapshot.UniqueAlarmId, _configuration.Name, string.Format(
                                     DispatcherStringResources.BasicTacticInstance_Log_CalloutEntry, entry.DelayAfter), LogType.Normal);
-                                Sleeper.Sleep(entry.DelayAfter, _cancellationTokenSource.Token);
+                                Sleeper.Sleep(entry.DelayAfter, cancellationToken);
                                 DispatcherLogger.LogTacticEvent(alarmEventSnapshot.UniqueAlarmId, _configuration.Name, string.Format(
                                     DispatcherStringResources.BasicTacticInstance_Log_CalloutEntry_DelayAfterEnd, entry.DelayAfter), LogType.Normal);
                             }
@@ -232,7 +233,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
         /// <summary>
         /// Initiates the notification process of an indevidual connection.
         /// </summary>
-        private bool Notify(ICalloutEntry calloutEntry, NotificationEvent alarmEvent)
+        private bool Notify(ICalloutEntry calloutEntry, NotificationEvent alarmEvent, CancellationToken cancellationToken)
         {
             var connection = ConnectionProvider.Singleton.GetConnectionInfo(calloutEntry.ConnectionId, calloutEntry.ConnectionType);
 
@@ -244,7 +245,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             // See if the connection is on duty
             EscalationInfo escalationInfo;
-            if(!GetEscalationInfo(calloutEntry, alarmEvent.AlarmEvent.UniqueAlarmId, connection, out escalationInfo))
+            if(!GetEscalationInfo(calloutEntry, alarmEvent.AlarmEvent.UniqueAlarmId, connection, cancellationToken, out escalationInfo))
             {
                 return false;
             }
@@ -265,7 +266,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
         }
 
         private bool GetEscalationInfo(ICalloutEntry calloutEntry, UniqueAlarmId uniqueAlarmId, ConnectionInfo connectionInfo,
-             out EscalationInfo escalationInfo)
+             CancellationToken cancellationToken, out EscalationInfo escalationInfo)
         {
             escalationInfo = null;
 
@@ -284,7 +285,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
                 NumRetries = calloutEntry.Retries,
                 TimeOut = TimeSpan.FromMinutes(2),
                 DelayBetweenRetries = calloutEntry.DelayBetween,
-                CancellationToken = _cancellationTokenSource.Token
+                CancellationToken = cancellationToken
             };
             return true;
         }

@@ -144,7 +144,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             lock (_stateLock)
             {
-                DispatcherLogger.LogTacticEvent(_syncAlarmEvent.GetAlarmEventSnapshot().UniqueAlarmId,  _strategyInfo.TacticName, DispatcherStringResources.Message_TacticStopping);
+                DispatcherLogger.LogTacticEvent(_syncAlarmEvent?.GetAlarmEventSnapshot().UniqueAlarmId,  _strategyInfo.TacticName, DispatcherStringResources.Message_TacticStopping);
                 CancelWorker(timeout);
             }
         }
@@ -155,7 +155,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             lock (_stateLock)
             {
-                DispatcherLogger.LogTacticEvent(_syncAlarmEvent.GetAlarmEventSnapshot().UniqueAlarmId, _strategyInfo.TacticName, DispatcherStringResources.Message_TacticRestarting);
+                DispatcherLogger.LogTacticEvent(eventData.GetAlarmEventSnapshot().UniqueAlarmId, _strategyInfo.TacticName, DispatcherStringResources.Message_TacticRestarting);
                 if (!IsValid)
                 {
                     DispatcherLogger.LogTacticEvent(eventData.GetAlarmEventSnapshot().UniqueAlarmId, _strategyInfo.TacticName, DispatcherStringResources.Error_TacticRestartingInvalid, LogType.ERROR);

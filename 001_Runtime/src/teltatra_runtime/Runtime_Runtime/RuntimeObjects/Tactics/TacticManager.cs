@@ -94,7 +94,11 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
                 }
             };
 
-            Tactics.AddOrUpdate(tacticId, tactic, (guid, tacticObject) => tactic).Start(alarmEvent);
+            // A tactic that another thread has started for the same id in the meantime keeps running alone.
+            if (Tactics.TryAdd(tacticId, tactic))
+                tactic.Start(alarmEvent);
+            else
+                tactic.Dispose();
         }
 
         public void RestartTactic(Guid tacticId, SynchronizedAlarmEvent alarmEvent, string strategyName, NotificationFilterCondition notificationFilterCondition)
@@ -103,8 +107,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             ThreadPool.QueueUserWorkItem(x =>
             {
-                if (Tactics.ContainsKey(tacticId) && Tactics[tacticId] != null)
-                    Tactics[tacticId].Restart(alarmEvent);
+                if (Tactics.TryGetValue(tacticId, out var tactic) && tactic != null)
+                    tactic.Restart(alarmEvent);
                 else
                     StartTactic(tacticId, alarmEvent, strategyName, notificationFilterCondition);
             });
@@ -115,8 +119,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             Logger.LogTrace();
             ThreadPool.QueueUserWorkItem(x =>
             {
-                if (Tactics.ContainsKey(tacticId) && Tactics[tacticId] != null)
-                    Tactics[tacticId].Stop(0);
+                if (Tactics.TryGetValue(tacticId, out var tactic) && tactic != null)
+                    tactic.Stop(0);
                 callback?.Invoke(null, EventArgs.Empty);
             });
         }
