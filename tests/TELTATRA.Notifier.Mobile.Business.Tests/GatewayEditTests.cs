@@ -44,15 +44,22 @@ namespace TELTATRA.Notifier.Mobile.Business.Tests
         [Fact]
         public async Task RenamedGatewayIsToldToTheMobileModuleWithItsOldName()
         {
-            GatewayEdit.OldGatewayName = string.Empty;
             using (Services.Host<StandIns.MobileConfigurationService>())
             {
+                var second = await NewGateway();
+                second.Name = "Plant C";
+                await second.SaveAsync();
                 var gateway = await (await NewGateway()).SaveAsync();
                 gateway.Name = "Plant B";
                 gateway = await gateway.SaveAsync();
+                await GatewayEdit.FetchAsync(gateway.Id);
+                second = (await GatewayEdit.FetchAsync(second.Id)).Result;
+                second.Name = "Plant D";
+                await second.SaveAsync();
 
                 var records = StandIns.MobileConfigurationService.Records;
-                Assert.True(await Services.Eventually(() => records.Contains("UpdateGateway '' -> 'Plant A'") && records.Contains("UpdateGateway 'Plant A' -> 'Plant B'")));
+                Assert.True(await Services.Eventually(() => records.Contains("UpdateGateway '' -> 'Plant A'") && records.Contains("UpdateGateway 'Plant A' -> 'Plant B'") &&
+                                                            records.Contains("UpdateGateway 'Plant C' -> 'Plant D'")));
                 var view = (await GatewayView.FetchAsync(gateway.Id)).Result;
                 Assert.Equal(("Plant B", "s3cret"), (view.Name, view.Password));
                 Assert.Contains((await GatewayViewCollection.FetchAllAsync()).Result, g => g.Id == gateway.Id);

@@ -27,10 +27,11 @@ namespace TELTATRA.Notifier.Mobile.Business.Tests
         }
 
         [Theory]
-        [InlineData("fr-FR", "fr-FR")]
-        [InlineData("xx-XX", "en-US")]
-        [InlineData(null, "en-US")]
-        public void LanguageFileGivesTheCultureWhenTheInstallationHasIt(string language, string culture)
+        [InlineData("fr-FR", "fr-FR", false)]
+        [InlineData("fr-FR", "fr-FR", true)]
+        [InlineData("xx-XX", "en-US", false)]
+        [InlineData(null, "en-US", false)]
+        public async Task LanguageFileGivesTheCultureWhenTheInstallationHasIt(string language, string culture, bool saved)
         {
             var folder = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "WIN-911 Software"));
             var existed = folder.Exists;
@@ -38,10 +39,13 @@ namespace TELTATRA.Notifier.Mobile.Business.Tests
             var satellite = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fr-FR"));
             File.WriteAllText(Path.Combine(satellite.FullName, "TELTATRA.Notifier.Mobile.Business.resources.dll"), "");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            if (language != null)
+            if (saved)
+                CultureManagerProgramData.SaveCultureToProgramData(language);
+            else if (language != null)
                 File.WriteAllText(file, language);
             try
             {
+                await Services.Eventually(() => !saved || File.Exists(file) && File.ReadAllText(file) == language);
                 Assert.Equal(culture, CultureManagerProgramData.GetCultureFromProgramData());
             }
             finally

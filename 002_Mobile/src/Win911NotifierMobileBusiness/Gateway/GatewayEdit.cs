@@ -28,7 +28,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Gateway
         public static readonly PropertyInfo<string> HostnameProperty = RegisterProperty<string>(c => c.Hostname, "Hostname");
         public static readonly PropertyInfo<int> MobileHubPortProperty = RegisterProperty<int>(c => c.MobileHubPort, "MobileHubPort", 59111);
 
-        public static string OldGatewayName { get; set; } = string.Empty;
+        public string OldGatewayName { get; set; } = string.Empty;
 
 
 

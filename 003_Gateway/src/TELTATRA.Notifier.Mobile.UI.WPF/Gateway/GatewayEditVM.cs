@@ -141,7 +141,7 @@ namespace TELTATRA.Notifier.Mobile.UI.WPF.Gateway
 
         private bool UpdateCanTest()
         {
-            CanTestGateway = !IsTestingBusy && !string.IsNullOrWhiteSpace(Model.Username) && !string.IsNullOrWhiteSpace(Model.Password);
+            CanTestGateway = !IsTestingBusy && Model != null && !string.IsNullOrWhiteSpace(Model.Username) && !string.IsNullOrWhiteSpace(Model.Password);
 
             return CanTestGateway;
         }

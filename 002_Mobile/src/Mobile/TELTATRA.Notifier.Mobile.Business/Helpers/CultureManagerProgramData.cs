@@ -105,7 +105,7 @@ namespace TELTATRA.BusinessCore.Helpers
                 var bytes = Encoding.UTF8.GetBytes(cultureCode);
                 try
                 {
-                    using (var fs = File.Open(Win911LanguagePath, FileMode.Truncate, FileAccess.Write, FileShare.ReadWrite))
+                    using (var fs = File.Open(Win911LanguagePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
                     {
                         try
                         {
@@ -119,6 +119,7 @@ namespace TELTATRA.BusinessCore.Helpers
 
                         try
                         {
+                            fs.SetLength(0); // emptied only once the lock is held
                             await fs.WriteAsync(bytes, 0, bytes.Length);
                         }
                         catch (Exception e)
