@@ -55,7 +55,7 @@ namespace TELTATRA.BusinessCore.Discovery
             GenericResult result = NoEndpoint<bool>(moduleInformation);
             for (var i = 0; i < names.Length; i++)
             {
-                result = await TryInvoke(names[(start + i) % names.Length], Returning(func));
+                result = await TryInvoke(names[(int)((uint)(start + i) % (uint)names.Length)], Returning(func)); // the counter wraps past int.MaxValue
                 if (result.Succeeded)
                     break;
             }

@@ -48,9 +48,11 @@ namespace TELTATRA.BusinessCore.Discovery
             Endpoints(contract, moduleInformation).Select(e => e.Address).ToList();
 
         /// <summary>
-        /// Whether <paramref name="address"/> is served by this process: one of its services listens on the same port.
+        /// Whether <paramref name="address"/> is served by this process: it names this machine, and one of its services listens on
+        /// the same port.
         /// </summary>
-        public bool IsLocal(Uri address) => LocalAddresses.Any(a => a.Port == address.Port && a.Scheme == address.Scheme);
+        public bool IsLocal(Uri address) => LocalAddresses.Any(a => a.Port == address.Port && a.Scheme == address.Scheme) &&
+            (address.IsLoopback || LocalAddresses.Any(a => a.Host == address.Host) || DiscoveryHelper.MatchesHost(address.ToString(), DiscoveryHelper.LocalHosts()));
 
         private IEnumerable<ChannelEndpointElement> Endpoints(Type contract, ModuleInformation moduleInformation)
         {

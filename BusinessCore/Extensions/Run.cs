@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using TELTATRA.BusinessCore.Helpers;
@@ -47,7 +48,7 @@ namespace TELTATRA.BusinessCore.Extensions
             {
                 return;
             }
-            Delayed.TryRemove(key, out _);
+            ((ICollection<KeyValuePair<Guid, CancellationTokenSource>>)Delayed).Remove(new KeyValuePair<Guid, CancellationTokenSource>(key, cancellation)); // only this call's own
             Background(action);
         }
 

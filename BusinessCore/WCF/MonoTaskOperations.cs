@@ -52,6 +52,9 @@ namespace TELTATRA.BusinessCore.WCF
                         operation.Messages[i].Body.WrapperName = twin.Messages[i].Body.WrapperName;
                         operation.Messages[i].Body.WrapperNamespace = twin.Messages[i].Body.WrapperNamespace;
                     }
+                }
+                if (twin != null && twin.Messages.Count > 1)
+                {
                     operation.Messages[1].Body.ReturnValue = twin.Messages[1].Body.ReturnValue;
                 }
                 else

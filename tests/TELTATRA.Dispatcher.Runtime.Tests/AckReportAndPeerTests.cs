@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using TELTATRA.BusinessCore.Discovery;
 using TELTATRA.BusinessCore.Interfaces;
 using TELTATRA.BusinessCore.MessageData;
 using TELTATRA.Dispatcher.Log;
@@ -85,6 +86,8 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
 
                 Assert.Contains("Notification " + notification, PeerDispatcher.Told);
                 Assert.Equal(6, PeerDispatcher.Told.Where(t => t.StartsWith("Report", StringComparison.Ordinal)).Distinct().Count());
+                // a peer on another machine may listen on the port of this one
+                Assert.False(ServiceEndpointCache.Singleton.IsLocal(new Uri("http://peer.example:18610/DispatcherRuntime")));
             }
             finally
             {
