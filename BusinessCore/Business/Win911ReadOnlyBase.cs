@@ -21,7 +21,14 @@ namespace TELTATRA.BusinessCore.Business
 
         public Guid Id => GetProperty(IdProperty);
 
-        public bool IsValid => BusinessRules.CheckRules().Count == 0;
+        public bool IsValid
+        {
+            get
+            {
+                BusinessRules.CheckRules();
+                return BrokenRulesCollection.Count == 0;
+            }
+        }
 
         public bool IsEmpty => Id == Guid.Empty;
 
