@@ -24,16 +24,13 @@ namespace TELTATRA.Dispatcher.Runtime
             });
             DispatcherStringResources.Culture = CultureManager.CultureInfo;
             AppDomain.CurrentDomain.SetPrincipalPolicy(PrincipalPolicy.WindowsPrincipal);
-            if (args.Length > 0)
+            var runAsDebug = args.Length > 0 && args[0].Equals("debug", StringComparison.OrdinalIgnoreCase);
+            if (runAsDebug)
             {
-                var runAsDebug = args[0].Equals("debug", StringComparison.OrdinalIgnoreCase);
-                if (runAsDebug)
+                do
                 {
-                    do
-                    {
-                        _host.Start();
-                    } while (PromptForRestart());
-                }
+                    _host.Start();
+                } while (PromptForRestart());
             }
             else
                 ServiceBase.Run(new DispatcherRuntimeService());

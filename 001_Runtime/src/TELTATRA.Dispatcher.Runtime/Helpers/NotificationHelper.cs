@@ -60,7 +60,11 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
         /// <param name="are">Used to wait for notify connection result from notifier. Null by default and is only used for testing.</param>
         public void NotifyConnection(NotificationEvent eventData, string blockDescription, Action<ConnectionInfo> addNotifiedConnection, RenotificationSynchronizer synchronizer, EscalationInfo escalationInfo, NotificationFilterCondition notificationFilter, AutoResetEvent are = null)
         {
-            if (ShouldSuppressVoiceNotification(eventData, blockDescription, escalationInfo, notificationFilter)) return;
+            if (ShouldSuppressVoiceNotification(eventData, blockDescription, escalationInfo, notificationFilter))
+            {
+                addNotifiedConnection(escalationInfo.ConnectionInfo); // ensures that this is removed from the queue of remaining connections.
+                return;
+            }
 
             if (!ShouldProcessNotification(eventData, notificationFilter))
             {

@@ -465,29 +465,33 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
             var strategyInstanceExpiredAlarms = new List<UniqueAlarmId>();
             var expiredAlarmsWithExpiredStrategies = new List<UniqueAlarmId>();
 
-            foreach (var s in alarmsToExpire)
+            // under the state lock, so that an update of the same alarm does not run on a strategy that is being expired and disposed.
+            lock (_stateLock)
             {
-                //for each KeyPair, Set StrategyInstance ExpireAlarm and AlarmEvent and AlarmEventGuid equal to item.Value.
-                if (s.Value.IsTerminalState())
+                foreach (var s in alarmsToExpire)
                 {
-                    s.Value.ExpireAlarm(s.Key);
-                    strategyInstanceExpiredAlarms.Add(s.Key);
-                    if (s.Value.IsStopped)
+                    //for each KeyPair, Set StrategyInstance ExpireAlarm and AlarmEvent and AlarmEventGuid equal to item.Value.
+                    if (s.Value.IsTerminalState())
                     {
-                        s.Value.Dispose();
-                        expiredAlarmsWithExpiredStrategies.Add(s.Key);
-                    }
-                    else
-                    {
-                        lock (_expireStrategyListLock)
+                        s.Value.ExpireAlarm(s.Key);
+                        strategyInstanceExpiredAlarms.Add(s.Key);
+                        if (s.Value.IsStopped)
                         {
-                            _expiredStrategies.Add(s.Value);
+                            s.Value.Dispose();
+                            expiredAlarmsWithExpiredStrategies.Add(s.Key);
+                        }
+                        else
+                        {
+                            lock (_expireStrategyListLock)
+                            {
+                                _expiredStrategies.Add(s.Value);
+                            }
                         }
                     }
                 }
-            }
 
-            RemoveStrategies(strategyInstanceExpiredAlarms);
+                RemoveStrategies(strategyInstanceExpiredAlarms);
+            }
             RemoveExpiredList(expiredAlarmsWithExpiredStrategies);
 
             expiredAlarms.Clear();

@@ -48,7 +48,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
             get
             {
                 lock (_propLock)
-                    return _block.AssociatedTactic.SubTacticId;
+                    return _block?.AssociatedTactic?.SubTacticId ?? Guid.Empty;
             }
         }
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using TELTATRA.BusinessCore.Factories;
 using TELTATRA.BusinessCore.Interfaces;
@@ -26,11 +28,14 @@ namespace TELTATRA.Dispatcher.Runtime.Cache.CacheBase
                 Logger.Log(LogType.Error, 0, "Error occurred while fetching CollectionFactory object. Please verify all the runtime services are running properly and SQL server is available and running.");
                 return fetchAllResult;
             }
-            _cache.Clear();
+            var cachedIds = new HashSet<Guid>();
             foreach (TObjectInterface tObject in fetchAllResult.Result)
             {
-                AddOrUpdateCacheItem(tObject);
+                if (AddOrUpdateCacheItem(tObject) != null)
+                    cachedIds.Add(tObject.Id);
             }
+            foreach (var staleId in _cache.Keys.Where(id => !cachedIds.Contains(id)).ToList())
+                _cache.TryRemove(staleId, out _);
 
             return fetchAllResult;
         }

@@ -239,9 +239,10 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             _tacticInfo.ARE.Set();
 
             lock (_currentBlockLock)
+            {
                 _currentBlock = null;
-
-            _tacticInfo = new TacticInstanceInfo();
+                _tacticInfo = new TacticInstanceInfo();
+            }
 
             bool isCancelled = _workerAre.WaitOne(timeout);
             if (!isCancelled)
@@ -361,8 +362,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             if (_worker != null && _worker.IsBusy)
             {
-                _worker.CancelAsync();
-                _worker.Dispose();
+                CancelWorker();
+                _worker?.Dispose();
                 _worker = null;
             }
 
