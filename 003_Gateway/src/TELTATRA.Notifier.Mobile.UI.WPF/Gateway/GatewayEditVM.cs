@@ -93,7 +93,7 @@ namespace TELTATRA.Notifier.Mobile.UI.WPF.Gateway
                 return await RefreshVM(response.Result);
             }
 
-            return new GenericResult();
+            return await RefreshVM(response.Result);
         }
 
         protected override void OnRefreshed()
