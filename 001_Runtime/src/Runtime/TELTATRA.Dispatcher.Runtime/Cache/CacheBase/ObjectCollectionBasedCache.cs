@@ -35,7 +35,7 @@ namespace TELTATRA.Dispatcher.Runtime.Cache.CacheBase
                     cachedIds.Add(tObject.Id);
             }
             foreach (var staleId in _cache.Keys.Where(id => !cachedIds.Contains(id)).ToList())
-                _cache.TryRemove(staleId, out _);
+                DeleteItem(staleId);
 
             return fetchAllResult;
         }
