@@ -56,6 +56,7 @@ namespace TELTATRA.Dispatcher.Runtime.Tests
             {
                 StandIns.AlarmSubscriber.Unsubscribe();
             }
+            RuntimeFixture.Until(() => !StandIns.AlarmSubscriber.Broadcaster.IsSubscriptionAlive("StandInSubscriber"));
             Assert.False(StandIns.AlarmSubscriber.Broadcaster.IsSubscriptionAlive("StandInSubscriber"));
         }
 
