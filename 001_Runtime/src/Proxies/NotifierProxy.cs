@@ -78,7 +78,7 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                     }
 
                     timer.AutoReset = false;
-                    timer.Elapsed += (a, c) => TimerElapsed(notificationEvent.Id.ToString());
+                    timer.Elapsed += (sender, e) => TimerElapsed(notificationEvent.Id.ToString());
                     timer.Start();
                 }
             }

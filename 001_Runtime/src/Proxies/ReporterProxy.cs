@@ -69,7 +69,7 @@ namespace TELTATRA.Dispatcher.Runtime.Proxies
                     }
 
                     timer.AutoReset = false;
-                    timer.Elapsed += (a, c) => TimerElapsed(reportEventId);
+                    timer.Elapsed += (sender, e) => TimerElapsed(reportEventId);
                     timer.Start();
                 }
             }

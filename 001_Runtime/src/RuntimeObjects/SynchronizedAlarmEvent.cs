@@ -47,9 +47,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects
 
 			try
 			{
-				var isCurrentAndClearition = !this._alarmEvent.State.Equals(eventData.State);
+				var hasStateChanged = !this._alarmEvent.State.Equals(eventData.State);
 
-				if (eventData.Vtq.EventTime <= this._alarmEvent.Vtq.EventTime && eventData.Changes.LastStateChangeTime <= this._alarmEvent.Changes.LastStateChangeTime && !isCurrentAndClearition)
+				if (eventData.Vtq.EventTime <= this._alarmEvent.Vtq.EventTime && eventData.Changes.LastStateChangeTime <= this._alarmEvent.Changes.LastStateChangeTime && !hasStateChanged)
 				{
 					Logger.Log(LogType.Debug, 0, $"New event is older and will not be updated." + Environment.NewLine +
 						$"EventTime: [{eventData.Vtq.EventTime.Ticks} <= {this._alarmEvent.Vtq.EventTime.Ticks}]{Environment.NewLine}" +
@@ -60,7 +60,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects
 
 				this._alarmEvent = eventData.Clone() as AlarmEvent;
 
-				return this._alarmEvent != null && (isCurrentAndClearition || eventData.Changes.ChangeCondition);
+				return this._alarmEvent != null && (hasStateChanged || eventData.Changes.ChangeCondition);
 			}
 			finally
 			{

@@ -1,5 +1,3 @@
-using System;
-
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
 {
     using System;
@@ -138,9 +136,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
             eventData.StrategyInfo.BlockIdentifier += "v";
 
 
-            var deliveryStatus1 = $"{blockDescription}{Resources.DispatcherStringResources.WhiteCharacter_Space}{Resources.DispatcherStringResources.Message_DelayBlockDone}";
+            var doneStatus = $"{blockDescription}{Resources.DispatcherStringResources.WhiteCharacter_Space}{Resources.DispatcherStringResources.Message_DelayBlockDone}";
             Logger.Log(LogType.eDebug, 0, $"{blockDescription} DelayBlock: ...done.");
-            DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId, eventData.StrategyInfo.TacticName, deliveryStatus1, LogType.eInfo);
+            DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId, eventData.StrategyInfo.TacticName, doneStatus, LogType.eInfo);
 
             return _block.OutPort;
         }

@@ -1,5 +1,3 @@
-using System;
-
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
 {
     using System;

@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
 {
     using System;
@@ -224,7 +220,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                          || (c.RoleCollection.Any(o => o.Id == _block.AssociatedRole.RoleId))).ToList();
             }            
 
-            var deliveryStatus1 = $"{blockDescription}{Resources.DispatcherStringResources.WhiteCharacter_Space}{string.Format(Resources.DispatcherStringResources.Message_NotifyAllBlockTotal, eligibleConnections.Count)}";
+            var totalStatus = $"{blockDescription}{Resources.DispatcherStringResources.WhiteCharacter_Space}{string.Format(Resources.DispatcherStringResources.Message_NotifyAllBlockTotal, eligibleConnections.Count)}";
             Logger.Log(
                 LogType.eDebug,
                 0,
@@ -232,7 +228,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
             DispatcherLogger.LogTacticEvent(
                 eventData.AlarmEvent.UniqueAlarmId,
                 eventData.StrategyInfo.TacticName,
-                deliveryStatus1,
+                totalStatus,
                 LogType.eInfo);
 
             foreach (var connection in eligibleConnections)

@@ -86,8 +86,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
             // ReSharper disable once ImplicitlyCapturedClosure
             return ThreadPool.QueueUserWorkItem(new WaitCallback((state) =>
                     {
-                        var ed = state as NotificationEvent;
-                        if (ed == null)
+                        var notificationEvent = state as NotificationEvent;
+                        if (notificationEvent == null)
                         {
                             Logger.Log(@"Unable to create copy of notification event. Notification will not take place!", LogType.Error);
                             DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId,
@@ -96,31 +96,31 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
                             return;
                         }
 
-                        Logger.Log("Generated notificationEventId " + ed.Id + " for:" + Environment.NewLine + ed.Serialize());
+                        Logger.Log("Generated notificationEventId " + notificationEvent.Id + " for:" + Environment.NewLine + notificationEvent.Serialize());
                         //Store the callback for when the result comes back from the notifier.
                         var info = new Info
                         {
-                            Id = ed?.AlarmEvent?.UniqueAlarmId,
+                            Id = notificationEvent?.AlarmEvent?.UniqueAlarmId,
                             ConnectionInfo = connectionInfo,
-                            BlockIdentifier = ed?.StrategyInfo?.BlockIdentifier,
-                            TacticName = ed?.StrategyInfo?.TacticName,
+                            BlockIdentifier = notificationEvent?.StrategyInfo?.BlockIdentifier,
+                            TacticName = notificationEvent?.StrategyInfo?.TacticName,
                             Callback = callback
                         };
                         try
                         {
                             lock (_outstandingNotificationsLock)
                             {
-                                if (!_outstandingNotifications.ContainsKey(ed.Id.ToString()))
-                                    _outstandingNotifications.Add(ed.Id.ToString(), info);
+                                if (!_outstandingNotifications.ContainsKey(notificationEvent.Id.ToString()))
+                                    _outstandingNotifications.Add(notificationEvent.Id.ToString(), info);
                             }
                             //Send notification request.
-                            NotifierProxy.Singleton.PerformNotification(connectionInfo, ed);
+                            NotifierProxy.Singleton.PerformNotification(connectionInfo, notificationEvent);
                         }
                         catch (Exception ex)
                         {
                             ex.LogException();
                             lock (_outstandingNotificationsLock)
-                                _outstandingNotifications.Remove(ed.Id.ToString());
+                                _outstandingNotifications.Remove(notificationEvent.Id.ToString());
                             DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId, eventData.StrategyInfo.TacticName, ex.Message, LogType.Information);
                             info?.Callback?.Invoke(new NotificationResult
                             {

@@ -9,8 +9,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
     public class RenotificationSynchronizer
     {
         object _lock = new object();
-        object _cv = new object();
-        object _cv2 = new object();
+        object _unpaused = new object();
+        object _workerWaiting = new object();
 
         int _pauseCount = 0;
         int _totalWorkers = 0;
@@ -26,8 +26,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
         public void Initialize()
         {
             if (null == _lock) _lock = new object();
-            if (null == _cv) _cv = new object();
-            if (null == _cv2) _cv2 = new object();
+            if (null == _unpaused) _unpaused = new object();
+            if (null == _workerWaiting) _workerWaiting = new object();
         }
 
 
@@ -38,10 +38,10 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
                 _pauseCount++;
                 while (_waitingWorkers < _totalWorkers)
                 {
-                    lock (_cv2)
+                    lock (_workerWaiting)
                     {
                         Monitor.Exit(_lock);
-                        Monitor.Wait(_cv2, 60000);
+                        Monitor.Wait(_workerWaiting, 60000);
                     }
                     Monitor.Enter(_lock);
                 }
@@ -53,9 +53,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
             lock (_lock)
             {
                 _pauseCount--;
-                lock (_cv)
+                lock (_unpaused)
                 {
-                    Monitor.PulseAll(_cv);
+                    Monitor.PulseAll(_unpaused);
                 }
             }
         }
@@ -65,17 +65,17 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationHandlers
             lock (_lock)
             {
                 _waitingWorkers++;
-                lock (_cv2)
+                lock (_workerWaiting)
                 {
-                    Monitor.PulseAll(_cv2);
+                    Monitor.PulseAll(_workerWaiting);
                 }
 
                 while (IsPaused)
                 {
-                    lock (_cv)
+                    lock (_unpaused)
                     {
                         Monitor.Exit(_lock);
-                        Monitor.Wait(_cv, 60000);
+                        Monitor.Wait(_unpaused, 60000);
                     }
                     Monitor.Enter(_lock);
                 }

@@ -305,7 +305,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
                 var alarmEvent = _alarmEvent.GetAlarmEventSnapshot();
                 var uniqueAlarmId = alarmEvent.UniqueAlarmId;
 
-                var voiceNotifyBoth = (!alarmEvent.State.IsAcked || NotificationPolicyInfo.NotifyAckedEventsForVoice) &&
+                var shouldNotifyVoice = (!alarmEvent.State.IsAcked || NotificationPolicyInfo.NotifyAckedEventsForVoice) &&
                                       (alarmEvent.State.IsActive || NotificationPolicyInfo.NotifyInactiveEventsForVoice);
 
                 string description;
@@ -339,7 +339,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
                         LocalizationHelper.FriendlyDic.TryGetValue(StrategyPolicyAction.ReNotify, out description);
                         DispatcherLogger.LogStrategyPolicyEvent(uniqueAlarmId, action.TriggerDescription, description);
                         _tacticManager.ReNotify(_alarmEvent.GetAlarmEventSnapshot(), NotificationPolicyInfo.Name,
-                            voiceNotifyBoth, NotificationPolicyInfo.NotificationFilterCondition);
+                            shouldNotifyVoice, NotificationPolicyInfo.NotificationFilterCondition);
                         break;
 
                     case StrategyPolicyAction.StopTacticActionAndExit:
@@ -368,7 +368,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
             }
         }
 
-        private void RunActionForAck(AckRequestData ackRequestData, string strategyDescription)
+        private void RunActionForAck(AckRequestData ackRequestData, string actionDescription)
         {
             if (!StandbyStateManager.IsActive)
             {
@@ -379,12 +379,12 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
 
             if (genericResult.Succeeded)
             {
-                Logger.Log(LogType.Verbose, 0, strategyDescription + " Acknowledgement request was delivered to Source module.");
+                Logger.Log(LogType.Verbose, 0, actionDescription + " Acknowledgement request was delivered to Source module.");
                 DispatcherLogger.LogAckEvent(LogType.Information, ackRequestData.AlarmId, ackRequestData.Actor, null, ackRequestData.Comment);
             }
             else
             {
-                var message = strategyDescription + DispatcherStringResources.WhiteCharacter_Space + DispatcherStringResources.Message_UnableToAckViaAckBlock + genericResult.Error; 
+                var message = actionDescription + DispatcherStringResources.WhiteCharacter_Space + DispatcherStringResources.Message_UnableToAckViaAckBlock + genericResult.Error; 
                 Logger.Log(LogType.Error, 0, "Unable to acknowledge via ack block - alarm may already be acknowledged or an error might have occured: " + genericResult.Error);
                 DispatcherLogger.LogAckEvent(LogType.Error, ackRequestData.AlarmId, ackRequestData.Actor, message, ackRequestData.Comment);
             }

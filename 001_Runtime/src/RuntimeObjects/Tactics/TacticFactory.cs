@@ -13,20 +13,20 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 {
     internal static class TacticFactory
     {
-        public static ITactic CreateTactic(Guid id, string name, Barrier barrier, Action<ConnectionInfo> addNotifiedConnection, RenotificationSynchronizer synchronizer, NotificationFilterCondition notificationFilterCondition)
+        public static ITactic CreateTactic(Guid id, string strategyName, Barrier barrier, Action<ConnectionInfo> addNotifiedConnection, RenotificationSynchronizer synchronizer, NotificationFilterCondition notificationFilterCondition)
         {
             try
             {
                 ITacticBusinessObject tactic = TacticCache.Singleton.GetItem(id);
                 if (tactic != null && tactic.IsValid)
-                    return new TacticInstance(id, name, barrier, addNotifiedConnection, synchronizer, notificationFilterCondition);
+                    return new TacticInstance(id, strategyName, barrier, addNotifiedConnection, synchronizer, notificationFilterCondition);
 
                 IBasicTactic basicTactic = BasicTacticCache.Singleton.GetItem(id);
                 if (basicTactic != null && basicTactic.IsValid)
-                    return new BasicTacticInstance(basicTactic, name, addNotifiedConnection, synchronizer, notificationFilterCondition);
+                    return new BasicTacticInstance(basicTactic, strategyName, addNotifiedConnection, synchronizer, notificationFilterCondition);
 
                 Logger.Log(LogType.ERROR, traceLoc: 0, message: "Unable to load specified tactic. Loading default tactic.");
-                return new TacticInstance(TacticView.DefaultTactic.Id, name, barrier, addNotifiedConnection, synchronizer, notificationFilterCondition);
+                return new TacticInstance(TacticView.DefaultTactic.Id, strategyName, barrier, addNotifiedConnection, synchronizer, notificationFilterCondition);
             }
             catch (Exception e)
             {

@@ -139,7 +139,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             Tactics.Clear();
         }
 
-        public void ReNotify(AlarmEvent alarmEvent, string strategy, bool shouldNotifyVoice, NotificationFilterCondition notificationFilter)
+        public void ReNotify(AlarmEvent alarmEvent, string strategyName, bool shouldNotifyVoice, NotificationFilterCondition notificationFilter)
         {
             Logger.LogTrace();
 
@@ -155,7 +155,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
                     NotificationEvent notifyEvent = new NotificationEvent(alarmEvent,
                         new StrategyInfo
                         {
-                            StrategyName = strategy,
+                            StrategyName = strategyName,
                             BlockIdentifier = DispatcherStringResources.FriendlyName_ReNotify,
                             IsScheduleIgnored = true
                         });
@@ -218,8 +218,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             _barrier.SignalAndWait(millisecondsTimeout: 30000);
 
             lock (_notifiedConnectionsLock)
-                foreach (var cInfo in _notifiedConnections.Select(conn => conn.ConnectionType).Distinct())
-                    Invoker<INotifierRuntime, NotifierRuntimeClient>.TryInvokeAllAsync(client => client.ExpireAlarmAsync(alarmId), new ModuleInformation(ModuleInfo.System, cInfo, "", "")).RunSync();
+                foreach (var connectionType in _notifiedConnections.Select(conn => conn.ConnectionType).Distinct())
+                    Invoker<INotifierRuntime, NotifierRuntimeClient>.TryInvokeAllAsync(client => client.ExpireAlarmAsync(alarmId), new ModuleInformation(ModuleInfo.System, connectionType, "", "")).RunSync();
         }
 
         public void InvalidateAlarm(UniqueAlarmId alarmId)
@@ -227,8 +227,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             Logger.Log(LogType.DISPATCHER, traceLoc: 0, message: "Invalidating AlarmLifetimeId: " + alarmId.AlarmLifetimeId);
 
             lock (_notifiedConnectionsLock)
-                foreach (var cInfo in _notifiedConnections.Select(conn => conn.ConnectionType).Distinct())
-                    Invoker<INotifierRuntime, NotifierRuntimeClient>.TryInvokeAllAsync(client => client.InvalidateAlarmAsync(alarmId), new ModuleInformation(ModuleInfo.System, cInfo, "", "")).RunSync();
+                foreach (var connectionType in _notifiedConnections.Select(conn => conn.ConnectionType).Distinct())
+                    Invoker<INotifierRuntime, NotifierRuntimeClient>.TryInvokeAllAsync(client => client.InvalidateAlarmAsync(alarmId), new ModuleInformation(ModuleInfo.System, connectionType, "", "")).RunSync();
         }
 
         public void Dispose()
