@@ -78,13 +78,11 @@ namespace TELTATRA.Dispatcher.Runtime
             {
                 if (result.Error.Contains("System.ArgumentException"))
                 {
-                    var error = result.Error.Remove("System.ArgumentException:");
-                    result.Error = error;
+                    result.Error = result.Error.Remove("System.ArgumentException:");
                 }
                 if (result.Error.Contains("System.Exception"))
                 {
-                    var error = result.Error.Remove("System.Exception:");
-                    result.Error = error;
+                    result.Error = result.Error.Remove("System.Exception:");
                 }
             }
 

@@ -11,19 +11,19 @@ namespace TELTATRA.Dispatcher.Runtime
         private Timer _timer;
         private static void TimerTick(object state)
         {
-            int minDaysToKeep;
+            int maxAgeDays;
 
             try
             {
-                minDaysToKeep = int.Parse(ConfigurationManager.AppSettings["DbPurgeMaxAge"]);
+                maxAgeDays = int.Parse(ConfigurationManager.AppSettings["DbPurgeMaxAge"]);
             }
             catch (Exception exception)
             {
-                minDaysToKeep = 180;
-                Logger.LogException(exception, ConfigurationKeys.System, $"An error was encountered while reading the DbPurgeMaxAge configuration setting. The default value of {minDaysToKeep} days will be used.");
+                maxAgeDays = 180;
+                Logger.LogException(exception, ConfigurationKeys.System, $"An error was encountered while reading the DbPurgeMaxAge configuration setting. The default value of {maxAgeDays} days will be used.");
             }
 
-            if (DispatcherLogger.PurgeLogDb(minDaysToKeep) == 0)
+            if (DispatcherLogger.PurgeLogDb(maxAgeDays) == 0)
                 Logger.Log(LogType.Information, ConfigurationKeys.System, "Dispatcher database successfully purged of expired events.");
             else
                 Logger.Log(LogType.Warning, ConfigurationKeys.System, "Error: There was a problem purging the database.");
@@ -45,19 +45,19 @@ namespace TELTATRA.Dispatcher.Runtime
                 _timer = null;
             }
 
-            TimeSpan purgePeriodHours;
+            TimeSpan purgePeriod;
 
             try
             {
-                purgePeriodHours = TimeSpan.FromHours(int.Parse(ConfigurationManager.AppSettings["DbPurgePeriodHours"]));
+                purgePeriod = TimeSpan.FromHours(int.Parse(ConfigurationManager.AppSettings["DbPurgePeriodHours"]));
             }
             catch (Exception ex)
             {
-                purgePeriodHours = TimeSpan.FromHours(24);
-                Logger.LogException(ex, ConfigurationKeys.System, $"An error was encountered while reading the DbPurgePeriodHours setting. The default value of {purgePeriodHours} will be used.");
+                purgePeriod = TimeSpan.FromHours(24);
+                Logger.LogException(ex, ConfigurationKeys.System, $"An error was encountered while reading the DbPurgePeriodHours setting. The default value of {purgePeriod} will be used.");
             }
 
-            _timer = new Timer(TimerTick, null, purgePeriodHours, purgePeriodHours);
+            _timer = new Timer(TimerTick, null, purgePeriod, purgePeriod);
         }
 
         public void Stop()

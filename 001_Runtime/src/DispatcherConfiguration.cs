@@ -20,7 +20,7 @@ namespace TELTATRA.Dispatcher.Runtime
         public IOnDutyManager OnDutyManager { get; set; } = Helpers.OnDutyManager.Singleton;
         public ILogger Logger { get; set; } = new RuntimeLogger();
 
-        public ICacheExtension<IStrategy> NotificationCache { get; set; } =
+        public ICacheExtension<IStrategy> NotificationPolicyCache { get; set; } =
             Cache.NotificationPolicyCache.Singleton;
 
         public ICacheExtension<IBasicTactic> BasicTacticCache { get; set; } = Cache.BasicTacticCache.Singleton;
@@ -67,7 +67,7 @@ namespace TELTATRA.Dispatcher.Runtime
             }
 
             // Want these to be delayable in cases of multiple updates
-            await Run.BackgroundAfterDelay(async () => { await NotificationCache.RefreshItem(notificationPolicyId); }, notificationPolicyId);
+            await Run.BackgroundAfterDelay(async () => { await NotificationPolicyCache.RefreshItem(notificationPolicyId); }, notificationPolicyId);
         }
 
         public async Task NotificationPolicyRemoved(Guid notificationPolicyId)
@@ -78,7 +78,7 @@ namespace TELTATRA.Dispatcher.Runtime
                 return;
             }
 
-            NotificationCache.DeleteItem(notificationPolicyId);
+            NotificationPolicyCache.DeleteItem(notificationPolicyId);
             await Task.CompletedTask;
         }
 

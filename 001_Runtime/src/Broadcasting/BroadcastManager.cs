@@ -16,7 +16,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 	{
 		private static readonly object _lock = new object();
 
-		private static readonly object _alarmIdSubsciptionLock = new object();
+		private static readonly object _alarmIdSubscriptionLock = new object();
 
 		private static readonly BroadcastManager _instance = new BroadcastManager();
 		public static BroadcastManager Singleton => _instance;
@@ -97,7 +97,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 		public bool AddSubscriptionForAlarmId(string client, UniqueAlarmId alarmId)
 		{
 			Logger.LogTrace();
-			lock (_alarmIdSubsciptionLock)
+			lock (_alarmIdSubscriptionLock)
 			{
 				try
 				{
@@ -326,7 +326,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 
 		private void TryCleanAlarmIdBasedSubscriptions(string client)
 		{
-			lock (_alarmIdSubsciptionLock)
+			lock (_alarmIdSubscriptionLock)
 			{
 				foreach (var sub in _alarmIdSubscriptions)
 				{
@@ -345,7 +345,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 				return;
 			}
 
-			lock (_alarmIdSubsciptionLock)
+			lock (_alarmIdSubscriptionLock)
 			{
 				if (_alarmIdSubscriptions.ContainsKey(alarmId))
 				{
@@ -356,7 +356,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 
 		private void ClearAllAlarmIdBasedSubscriptions()
 		{
-			lock (_alarmIdSubsciptionLock)
+			lock (_alarmIdSubscriptionLock)
 			{
 				_alarmIdSubscriptions.Clear();
 			}
@@ -369,7 +369,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 				return;
 			}
 
-			lock (_alarmIdSubsciptionLock)
+			lock (_alarmIdSubscriptionLock)
 			{
 				foreach (var sub in _alarmIdSubscriptions.Where(s => s.Key.LinkName == name).ToList())
 				{
@@ -447,7 +447,7 @@ namespace TELTATRA.Dispatcher.Runtime.Broadcasting
 		{
 			var alarmIdBasedSubscribers = new List<Subscriber>();
 			var alarmIdSubscribers = new List<string>();
-			lock (_alarmIdSubsciptionLock)
+			lock (_alarmIdSubscriptionLock)
 			{
 				if (_alarmIdSubscriptions.ContainsKey(broadcast.AlarmEvent.UniqueAlarmId))
 				{

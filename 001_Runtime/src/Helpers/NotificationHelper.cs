@@ -138,7 +138,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
 
             try
             {
-                eventData.StrategyInfo.BlockIdentifier = $"{unmodifiedBlockIdentifier}*{1}";
+                eventData.StrategyInfo.BlockIdentifier = $"{unmodifiedBlockIdentifier}*1";
                 if (NotificationRouter.Route(escalationInfo.ConnectionInfo, eventData, null))
                 {
                     LogDispatchingNotification(eventData, blockDescription, escalationInfo);

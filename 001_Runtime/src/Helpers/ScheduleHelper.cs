@@ -307,9 +307,9 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             // that "contains" the instant in question. For example, if there is an appointment at 11/10 from 8:00am to
             // 12:00pm, then we need to check the instant of 11/10 12:00:00.00001 (or whatever) - 11/11 8:00:00 to see if it falls in the period
             // from 8:00 to 12:00 on each day proceeding. The earliest period is the first matching one.
-            int occurenceCount = FastForwardToTargetDay(ref start, recurrence, instant);
+            int occurrenceCount = FastForwardToTargetDay(ref start, recurrence, instant);
             if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
             {
                 expirationTime = GetFutureExpirationTime();
                 return false;
@@ -326,11 +326,11 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                  * we blindly add 2 to that date, we lose our count and schedule things too
                  * early.
                  */
-                if (DaysOfWeekMaskIncludesDayofWeek(recurrence.DaysOfWeekMask, start.DayOfWeek))
+                if (DaysOfWeekMaskIncludesDayOfWeek(recurrence.DaysOfWeekMask, start.DayOfWeek))
                 {
-                    occurenceCount++;
+                    occurrenceCount++;
                     if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                        (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                        (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
                     {
                         expirationTime = GetFutureExpirationTime();
                         return false;
@@ -364,7 +364,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             {
                 return FastForwardToTargetWeek(ref start, instant, recurrence.FirstDayOfWeek, recurrence.DaysOfWeekMask, 1);
             }
-            int adjustedOccurenceCount = 0;
+            int adjustedOccurrenceCount = 0;
             DateTime startDay = new DateTime(start.Year, start.Month, start.Day);
             DateTime instantDay = new DateTime(instant.Year, instant.Month, instant.Day);
             int daysDifference = (instantDay - startDay).Days;
@@ -383,10 +383,10 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                 daysDifference -= recurrence.Interval;
             }
 
-            adjustedOccurenceCount = adjustedOccurenceCount + (daysDifference / recurrence.Interval);
+            adjustedOccurrenceCount = adjustedOccurrenceCount + (daysDifference / recurrence.Interval);
             // Now fast-forward "start" by this many days
             start = start.AddDays(daysDifference);
-            return adjustedOccurenceCount;
+            return adjustedOccurrenceCount;
         }
 
         private bool WeeklyRecurrenceMatches(DateTime start, TimeSpan duration, IRecurrence recurrence,
@@ -395,9 +395,9 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             // Fast-forward the start date by using FirstDayOfWeek.
             // The following method will also adjust occurrenceCount accordingly, so we don't have 
             // 100s of duplicative DateTimes/hits to process below. :-)
-            int occurenceCount = FastForwardToTargetWeek(ref start, instant, recurrence.FirstDayOfWeek, recurrence.DaysOfWeekMask, recurrence.Interval);
+            int occurrenceCount = FastForwardToTargetWeek(ref start, instant, recurrence.FirstDayOfWeek, recurrence.DaysOfWeekMask, recurrence.Interval);
             if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
             {
                 expirationTime = GetFutureExpirationTime();
                 return false;
@@ -406,11 +406,11 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             // Keep adding a week until a day of week applies, then another day until 7 days pass. Repeat as necessary.
             while (start <= instant)
             {
-                if (DaysOfWeekMaskIncludesDayofWeek(recurrence.DaysOfWeekMask, start.DayOfWeek))
+                if (DaysOfWeekMaskIncludesDayOfWeek(recurrence.DaysOfWeekMask, start.DayOfWeek))
                 {
-                    occurenceCount++;
+                    occurrenceCount++;
                     if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                        (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                        (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
                     {
                         expirationTime = GetFutureExpirationTime();
                         return false;
@@ -453,7 +453,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             {
                 while (firstDayOfWeek != start.DayOfWeek)
                 {
-                    if (DaysOfWeekMaskIncludesDayofWeek(daysOfWeekMask, start.DayOfWeek))
+                    if (DaysOfWeekMaskIncludesDayOfWeek(daysOfWeekMask, start.DayOfWeek))
                     {
                         occurrenceCount++;
                     }
@@ -486,14 +486,14 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             }
             if (weeksDifference != 0)
             {
-                int bitAddVal = (int)daysOfWeekMask;
-                int count = 0;
-                while (bitAddVal != 0)
+                int remainingDayBits = (int)daysOfWeekMask;
+                int daysPerWeek = 0;
+                while (remainingDayBits != 0)
                 {
-                    count += bitAddVal & 1;
-                    bitAddVal >>= 1;
+                    daysPerWeek += remainingDayBits & 1;
+                    remainingDayBits >>= 1;
                 }
-                occurrenceCount += (weeksDifference / interval - 1) * count;
+                occurrenceCount += (weeksDifference / interval - 1) * daysPerWeek;
                 start = start.AddDays(weeksDifference * 7);
             }
             else // No need to move at all.
@@ -523,15 +523,15 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                                                         IRecurrence recurrence,
                                                         DateTime recursUntil, DateTime instant, out DateTime expirationTime)
         {
-            int occurenceCount = 0;
+            int occurrenceCount = 0;
             while (start <= instant)
             {
                 DateTime? exact = FindMatch(start, recurrence.DayOrdinal.Value, recurrence.DaysOfWeekMask);
                 if (exact != null)
                 {
-                    occurenceCount++;
+                    occurrenceCount++;
                     if ((recurrence.RecursUntil.HasValue && exact > recursUntil) ||
-                        (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                        (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
                     {
                         expirationTime = GetFutureExpirationTime();
                         return false;
@@ -600,9 +600,9 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                                                         IRecurrence recurrence, DateTime recursUntil,
                                                         DateTime instant, out DateTime expirationTime)
         {
-            int occurenceCount = FastForwardToTargetMonth(ref start, recurrence, instant);
+            int occurrenceCount = FastForwardToTargetMonth(ref start, recurrence, instant);
             if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
             {
                 expirationTime = GetFutureExpirationTime();
                 return false;
@@ -612,10 +612,10 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             {
                 if (DateTime.DaysInMonth(start.Year, start.Month) >= expectedDay)
                 {
-                    occurenceCount++;
+                    occurrenceCount++;
                     start = new DateTime(start.Year, start.Month, expectedDay, start.Hour, start.Minute, start.Second, start.Millisecond);
                     if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                        (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                        (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
                     {
                         expirationTime = GetFutureExpirationTime();
                         return false;
@@ -678,15 +678,15 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
                                                        IRecurrence recurrence,
                                                        DateTime recursUntil, DateTime instant, out DateTime expirationTime)
         {
-            int occurenceCount = 0;
+            int occurrenceCount = 0;
             while (start <= instant)
             {
                 DateTime? exact = FindMatch(start, recurrence.DayOrdinal.Value, recurrence.DaysOfWeekMask);
                 if (exact != null)
                 {
-                    occurenceCount++;
+                    occurrenceCount++;
                     if ((recurrence.RecursUntil.HasValue && exact > recursUntil) ||
-                        (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                        (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
                     {
                         expirationTime = GetFutureExpirationTime();
                         return false;
@@ -746,16 +746,16 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
         private static bool YearlyRecurrenceMatchesDayOfMonth(ref DateTime start, ref TimeSpan duration, IRecurrence recurrence,
                                                        DateTime recursUntil, DateTime instant, out DateTime expirationTime)
         {
-            int occurenceCount = 0;
+            int occurrenceCount = 0;
             int expectedDay = recurrence.DayOfMonth.Value;
             while (start <= instant)
             {
                 if (DateTime.DaysInMonth(start.Year, start.Month) >= expectedDay)
                 {
-                    occurenceCount++;
+                    occurrenceCount++;
                     start = new DateTime(start.Year, start.Month, expectedDay, start.Hour, start.Minute, start.Second, start.Millisecond);
                     if ((recurrence.RecursUntil.HasValue && start > recursUntil) ||
-                        (recurrence.MaxOccurrences != null && occurenceCount > recurrence.MaxOccurrences))
+                        (recurrence.MaxOccurrences != null && occurrenceCount > recurrence.MaxOccurrences))
                     {
                         expirationTime = GetFutureExpirationTime();
                         return false;
@@ -772,7 +772,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             return false;
         }
 
-        private bool DaysOfWeekMaskIncludesDayofWeek(RecurrenceDays daysOfWeekMask, DayOfWeek dayOfWeek)
+        private bool DaysOfWeekMaskIncludesDayOfWeek(RecurrenceDays daysOfWeekMask, DayOfWeek dayOfWeek)
         {
             int dowBitMask = (int) Math.Pow(2, (int) dayOfWeek);
             if (((int) daysOfWeekMask & dowBitMask) != 0)
@@ -790,7 +790,7 @@ namespace TELTATRA.Dispatcher.Runtime.Helpers
             int ordinalPos = 1;
             while (tmpDate.Month == month.Month)
             {
-                if (DaysOfWeekMaskIncludesDayofWeek(daysOfWeekMask, tmpDate.DayOfWeek))
+                if (DaysOfWeekMaskIncludesDayOfWeek(daysOfWeekMask, tmpDate.DayOfWeek))
                 {
                     lastDayDate = tmpDate;
                     if (ordinalPos == dayOrdinal)

@@ -1,6 +1,4 @@
-using System;
 using TELTATRA.Dispatcher.Business.Interfaces;
-using TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies;
 
 namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
 {

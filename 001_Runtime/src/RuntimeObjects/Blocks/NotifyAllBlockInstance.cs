@@ -157,21 +157,21 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
             }
 
             // If this block was configured to notify all connections belonging to a role, then take care of that filtering here.
-            var onDutyConnections = allConnections.Where(c => !considerRole ||
+            var roleConnections = allConnections.Where(c => !considerRole ||
                                                               c.RoleCollection.Any(o => o.Id == _block.AssociatedRole.RoleId)).ToList();
 
             // Write a dispatcher log to know that we're assigning a weird number of notifications up to the notifiers
             // b/c this block might not have been configured correctly.
             var text = description + DispatcherStringResources.WhiteCharacter_Space +
-                       string.Format(DispatcherStringResources.Message_NotifyAllBlockTotal, onDutyConnections.Count);
+                       string.Format(DispatcherStringResources.Message_NotifyAllBlockTotal, roleConnections.Count);
             Logger.Log(LogType.Trace,
-                $"{description} Identified {onDutyConnections.Count} connections (on or off duty)");
+                $"{description} Identified {roleConnections.Count} connections (on or off duty)");
 
             DispatcherLogger.LogTacticEvent(eventData.AlarmEvent.UniqueAlarmId, eventData.StrategyInfo.TacticName, text, LogType.Normal);
 
             var isSynchronous = tacticInfo?.ARE != null && _block.IsSynchronous;
 
-            foreach (var connectionBase in onDutyConnections)
+            foreach (var connectionBase in roleConnections)
             {
                 var connectionInfo = new ConnectionInfo
                 {
@@ -182,7 +182,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                 };
 
                 eventData.Id = Guid.NewGuid();
-                eventData.StrategyInfo.BlockIdentifier = startBlockIdentifier + "#" + onDutyConnections.IndexOf(connectionBase);
+                eventData.StrategyInfo.BlockIdentifier = startBlockIdentifier + "#" + roleConnections.IndexOf(connectionBase);
 
                 if (_block.IgnoreSchedules || ScheduleHelper.IsConnectionOnDuty(connectionInfo.ConnectionId, connectionInfo.ConnectionType))
                 {

@@ -198,11 +198,11 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Blocks
                                 try
                                 {
                                     synchronizer.RemoveWorker();
-                                    var timeout = !tacticInfo.ARE.WaitOne(_block.Timeout);
+                                    var timedOut = !tacticInfo.ARE.WaitOne(_block.Timeout);
                                     lock (_lock)
                                     {
                                         _isWaiting = false;
-                                        if (timeout)
+                                        if (timedOut)
                                         {
                                             Logger.Log(LogType.Warning, description + " Report not received within specific timeout");
                                         }

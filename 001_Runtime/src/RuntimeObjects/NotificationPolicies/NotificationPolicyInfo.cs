@@ -49,7 +49,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
             PolicyCollection.Add(notifyAllPolicy);
 
 
-            var restartPolicy = new StrategyPolicyEdit
+            var timerResetPolicy = new StrategyPolicyEdit
                                 {
                                     Condition = StrategyPolicyCondition.TimerReset,
                                 };
@@ -57,14 +57,14 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
             switch (StateChangeBehavior)
             {
                 case StateChangeBehaviorType.Restart:
-                    restartPolicy.Action = StrategyPolicyAction.RestartCountdown;
-                    PolicyCollection.Add(restartPolicy);
+                    timerResetPolicy.Action = StrategyPolicyAction.RestartCountdown;
+                    PolicyCollection.Add(timerResetPolicy);
                     break;
 
                 case StateChangeBehaviorType.Renotify:
-                    SetTacticAssociation(notificationPolicy, restartPolicy);
-                    restartPolicy.Action = StrategyPolicyAction.RenotifyContacts;
-                    PolicyCollection.Add(restartPolicy);
+                    SetTacticAssociation(notificationPolicy, timerResetPolicy);
+                    timerResetPolicy.Action = StrategyPolicyAction.RenotifyContacts;
+                    PolicyCollection.Add(timerResetPolicy);
                     break;
             }
 
@@ -127,16 +127,16 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
 
         string GetTacticName(Guid notificationPolicyTacticId)
         {
-            var tacticName = BasicTacticCache.Singleton.GetName(notificationPolicyTacticId);
+            var basicTacticName = BasicTacticCache.Singleton.GetName(notificationPolicyTacticId);
+            if (!string.IsNullOrEmpty(basicTacticName))
+            {
+                return basicTacticName;
+            }
+
+            var tacticName = TacticCache.Singleton.GetName(notificationPolicyTacticId);
             if (!string.IsNullOrEmpty(tacticName))
             {
                 return tacticName;
-            }
-
-            var tactic = TacticCache.Singleton.GetName(notificationPolicyTacticId);
-            if (!string.IsNullOrEmpty(tactic))
-            {
-                return tactic;
             }
 
             return DispatcherStringResources.Message_DefaultTactic;

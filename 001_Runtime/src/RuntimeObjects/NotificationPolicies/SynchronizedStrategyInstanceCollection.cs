@@ -215,8 +215,8 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
                         strategy.Dispose();
 
                         Logger.Log(LogType.INF, "Received an initial event which matched the strategy's stop condition. Alarming will not occur.");
-                        LocalizationHelper.FriendlyDic.TryGetValue(Business.Enumerations.StrategyPolicyAction.Stopped, out string myen);
-                        DispatcherLogger.LogStrategyPolicyEvent(alarmEventData.UniqueAlarmId, DispatcherStringResources.Message_InitialEventTerminal, myen);
+                        LocalizationHelper.FriendlyDic.TryGetValue(Business.Enumerations.StrategyPolicyAction.Stopped, out string actionDescription);
+                        DispatcherLogger.LogStrategyPolicyEvent(alarmEventData.UniqueAlarmId, DispatcherStringResources.Message_InitialEventTerminal, actionDescription);
                         return false;
                     }
 
@@ -244,19 +244,19 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
             }
         }
 
-        internal bool TryGetAt(UniqueAlarmId id, out StrategyInstance strat)
+        internal bool TryGetAt(UniqueAlarmId id, out StrategyInstance strategyInstance)
         {
             lock (_stateLock)
             {
                 if (_executingStrategies.ContainsKey(id))
                 {
                     Logger.Log(LogType.INF, $"Found existing key [{id}]");
-                    strat = _executingStrategies[id];
+                    strategyInstance = _executingStrategies[id];
                     return true;
                 }
 
                 Logger.Log(LogType.INF, $"Could not find key [{id}]");
-                strat = null;
+                strategyInstance = null;
                 return false;
             }
         }
@@ -304,9 +304,9 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
 
             lock (_stateLock)
             {
-                foreach (var strategy in _executingStrategies.Keys.ToList())
+                foreach (var alarmId in _executingStrategies.Keys.ToList())
                 {
-                    StopStrategyAndExpireWithoutWaiting(strategy, reason);
+                    StopStrategyAndExpireWithoutWaiting(alarmId, reason);
                 }
 
                 _executingStrategies.Clear();
@@ -329,20 +329,20 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
             lock (_stateLock)
             {
                 //UID does not exist in our list - so lets send back...
-                if (!_executingStrategies.TryGetValue(id, out StrategyInstance sinst))
+                if (!_executingStrategies.TryGetValue(id, out StrategyInstance strategyInstance))
                 {
                     return false;
                 }
                 #region New Persistence
 
-                LocalizationHelper.FriendlyDic.TryGetValue(Business.Enumerations.StrategyPolicyAction.Stopped, out string myen);
-                DispatcherLogger.LogStrategyPolicyEvent(id, reason, myen);
+                LocalizationHelper.FriendlyDic.TryGetValue(Business.Enumerations.StrategyPolicyAction.Stopped, out string actionDescription);
+                DispatcherLogger.LogStrategyPolicyEvent(id, reason, actionDescription);
 
                 #endregion
                 var removed = _executingStrategies.Remove(id);
-                sinst.Stop();
-                sinst.InvalidateAlarm(id);
-                sinst.Dispose();
+                strategyInstance.Stop();
+                strategyInstance.InvalidateAlarm(id);
+                strategyInstance.Dispose();
                 return removed;
             }
         }
@@ -731,7 +731,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.NotificationPolicies
         {
             lock (_stateLock)
             {
-                return _executingStrategies.Cast<KeyValuePair<UniqueAlarmId, StrategyInstance>>().Select(valuePair => new Broadcast { StrategyId = valuePair.Value.NotificationPolicyInfo.StrategyId, AlarmEvent = valuePair.Value.AlarmEventSnapshot }).ToList();
+                return _executingStrategies.Select(valuePair => new Broadcast { StrategyId = valuePair.Value.NotificationPolicyInfo.StrategyId, AlarmEvent = valuePair.Value.AlarmEventSnapshot }).ToList();
             }
         }
     }

@@ -190,14 +190,14 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
                         foreach (var entry in callouts)
                         {
                             var alarmEventSnapshot = eventData.GetAlarmEventSnapshot();
-                            var alarmEvent = new NotificationEvent(alarmEventSnapshot, _strategyInfo){StrategyInfo = { BlockIdentifier = _configuration.Name + "#" + entry.Order}};
+                            var notificationEvent = new NotificationEvent(alarmEventSnapshot, _strategyInfo){StrategyInfo = { BlockIdentifier = _configuration.Name + "#" + entry.Order}};
                             // If this attempt has been cancelled then discontinue notification.
                             if (cancellationToken.IsCancellationRequested)
                             {
                                 return;
                             }
 
-                            var notified = Notify(entry, alarmEvent, cancellationToken);
+                            var notified = Notify(entry, notificationEvent, cancellationToken);
                             stepsLeft--;
 
                             if ((stepsLeft != 0) && notified && (entry.DelayAfter > TimeSpan.Zero))
@@ -233,7 +233,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
         /// <summary>
         /// Initiates the notification process of an indevidual connection.
         /// </summary>
-        private bool Notify(ICalloutEntry calloutEntry, NotificationEvent alarmEvent, CancellationToken cancellationToken)
+        private bool Notify(ICalloutEntry calloutEntry, NotificationEvent notificationEvent, CancellationToken cancellationToken)
         {
             var connection = ConnectionProvider.Singleton.GetConnectionInfo(calloutEntry.ConnectionId, calloutEntry.ConnectionType);
 
@@ -245,7 +245,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
 
             // See if the connection is on duty
             EscalationInfo escalationInfo;
-            if(!GetEscalationInfo(calloutEntry, alarmEvent.AlarmEvent.UniqueAlarmId, connection, cancellationToken, out escalationInfo))
+            if(!GetEscalationInfo(calloutEntry, notificationEvent.AlarmEvent.UniqueAlarmId, connection, cancellationToken, out escalationInfo))
             {
                 return false;
             }
@@ -260,7 +260,7 @@ namespace TELTATRA.Dispatcher.Runtime.RuntimeObjects.Tactics
             }
 
             // Notify the connection
-            NotificationHelper.NotifyConnection(alarmEvent, calloutEntry.Order.ToString(), _addNotifiedConnection,
+            NotificationHelper.NotifyConnection(notificationEvent, calloutEntry.Order.ToString(), _addNotifiedConnection,
                 _synchronizer, escalationInfo, NotificationFilterCondition);
             return true;
         }
