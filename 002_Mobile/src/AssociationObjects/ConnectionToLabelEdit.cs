@@ -104,7 +104,7 @@ namespace TELTATRA.Notifier.Mobile.Business.AssociationObjects
         /// <returns>
         ///     Task.
         /// </returns>
-        [FetchAttribute]
+        [Fetch]
         private async Task DataPortalFetch(MultipleParentCriteria criteria)
         {
             await ChildFetch(criteria);

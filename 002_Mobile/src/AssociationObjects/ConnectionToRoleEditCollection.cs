@@ -30,7 +30,7 @@ namespace TELTATRA.Notifier.Mobile.Business.AssociationObjects
 
         #endregion
 
-        #region Overrides of Win911ChildListBase
+        #region Overrides of Win911AssociationChildListBase
 
         /// <inheritdoc />
         protected override async Task ChildFetch(MultipleParentCriteria criteria)

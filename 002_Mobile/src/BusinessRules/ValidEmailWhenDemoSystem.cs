@@ -57,11 +57,11 @@ namespace TELTATRA.Notifier.Mobile.Business.BusinessRules
             return SafeRegexIsMatch(email, EmailRegexPattern);
         }
 
-        private bool SafeRegexIsMatch(string nodeName, string pattern)
+        private bool SafeRegexIsMatch(string input, string pattern)
         {
             try
             {
-                return Regex.IsMatch(nodeName, pattern);
+                return Regex.IsMatch(input, pattern);
             }
             catch (Exception exception)
             {

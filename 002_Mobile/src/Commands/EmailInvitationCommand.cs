@@ -95,7 +95,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Commands
         {
             var result = await Invoker<IConfigurationService, ConfigurationServiceClient>.TryInvokePreferredAsync(
                 service => service.ResendInvitationAsync(Email),
-                new ModuleInformation(ModuleInfo.System, "Mobile", string.Empty, string.Empty));
+                new ModuleInformation(ModuleInfo.System, ModuleInfo.ModuleType, string.Empty, string.Empty));
 
             if (result != null)
             {

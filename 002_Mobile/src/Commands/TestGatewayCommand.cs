@@ -172,7 +172,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Commands
         {
             var result = await Invoker<IConfigurationService, ConfigurationServiceClient>.TryInvokePreferredAsync(
                 client => client.TestGatewayCredentialsAsync(Username, Password, IsHubUsed, HostName, Port),
-                new ModuleInformation(ModuleInfo.System, "Mobile", string.Empty, string.Empty));
+                new ModuleInformation(ModuleInfo.System, ModuleInfo.ModuleType, string.Empty, string.Empty));
 
             Result = result.Succeeded && result.Result.Succeeded;
             Reason = result.Succeeded ?

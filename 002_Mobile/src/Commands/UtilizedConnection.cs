@@ -68,24 +68,24 @@ namespace TELTATRA.Notifier.Mobile.Business.Commands
         /// </summary>
         protected override async Task PerformExecuteAsync()
         {
-            var workFlowIds = (await Invoker<IDispatcherService, DispatcherServiceClient>.TryInvokePreferredAsync(
+            var utilizedConnectionIds = (await Invoker<IDispatcherService, DispatcherServiceClient>.TryInvokePreferredAsync(
                 service => service.HasUtilizersAsync(
                     ConnectionIds.ToArray(),
-                    "Mobile"),
+                    ModuleInfo.ModuleType),
                 new ModuleInformation(ModuleInfo.System))).ValidResult?.ToList();
 
-            if (workFlowIds != null)
+            if (utilizedConnectionIds != null)
             {
                 UtilizedIds = new MobileList<Guid>();
 
-                if (workFlowIds.Count == 1 && workFlowIds.First() == Guid.Empty)
+                if (utilizedConnectionIds.Count == 1 && utilizedConnectionIds.First() == Guid.Empty)
                 {
-                    workFlowIds.Clear();
+                    utilizedConnectionIds.Clear();
                 }
 
-                foreach (var respopnseGuid in workFlowIds)
+                foreach (var utilizedId in utilizedConnectionIds)
                 {
-                    UtilizedIds.Add(respopnseGuid);
+                    UtilizedIds.Add(utilizedId);
                 }
             }
             else

@@ -386,12 +386,12 @@ namespace TELTATRA.Notifier.Mobile.Business.Connection
         /// <returns>Task.</returns>
         protected override async Task LoadSkippedProperties(System.Collections.Generic.Dictionary<string, object> skipped)
         {
-            GenericResult<ConnectionToRoleEditCollection> result = await ConnectionToRoleEditCollection.Search(Id, Guid.Empty, DalFactoryType);
-            LoadProperty(RoleAssociationsProperty, result.ValidResult);
+            GenericResult<ConnectionToRoleEditCollection> roleAssociationsResult = await ConnectionToRoleEditCollection.Search(Id, Guid.Empty, DalFactoryType);
+            LoadProperty(RoleAssociationsProperty, roleAssociationsResult.ValidResult);
             skipped?.Remove(RoleAssociationsProperty.Name);
 
-            GenericResult<ConnectionToLabelEditCollection> result2 = await ConnectionToLabelEditCollection.Search(Id, Guid.Empty, DalFactoryType);
-            LoadProperty(LabelAssociationsProperty, result2.ValidResult);
+            GenericResult<ConnectionToLabelEditCollection> labelAssociationsResult = await ConnectionToLabelEditCollection.Search(Id, Guid.Empty, DalFactoryType);
+            LoadProperty(LabelAssociationsProperty, labelAssociationsResult.ValidResult);
             skipped?.Remove(LabelAssociationsProperty.Name);
 
             LoadProperty(DemoSystemProperty, DemoHelper.IsDemoSystem());
@@ -443,7 +443,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Connection
             {
                 GenericResult result = await Invoker<IConfigurationService, ConfigurationServiceClient>.TryInvokeAllAsync(
                     (service) => service.DeleteCloudRouteAsync(connectionId, EmailAddress),
-                    new ModuleInformation(ModuleInfo.System, "Mobile"));
+                    new ModuleInformation(ModuleInfo.System, ModuleInfo.ModuleType));
                 if (!result.Succeeded)
                 {
                     Logger.Log(LogType.Warning, 0, "Unable to inform Mobile runtime that connection {0} is deleted.", EmailAddress);
@@ -461,7 +461,7 @@ namespace TELTATRA.Notifier.Mobile.Business.Connection
         {
             GenericResult result = await Invoker<IConfigurationService, ConfigurationServiceClient>.TryInvokeAllAsync(
                 (service) => service.UpdateCloudRouteAsync(connectionId),
-                new ModuleInformation(ModuleInfo.System, "Mobile"));
+                new ModuleInformation(ModuleInfo.System, ModuleInfo.ModuleType));
             if (!result.Succeeded)
             {
                 Logger.Log(LogType.Warning, 0, $"Unable to update email {EmailAddress}");

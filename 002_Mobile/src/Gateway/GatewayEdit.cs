@@ -153,23 +153,23 @@ namespace TELTATRA.Notifier.Mobile.Business.Gateway
         protected override async Task PerformInsert()
         {
             await PerformInsertOrUpdate(true);
-            string old = OldGatewayName, name = Name;
-            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is created.", old, name));
+            string oldGatewayName = OldGatewayName, newGatewayName = Name;
+            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is created.", oldGatewayName, newGatewayName));
             OldGatewayName = Name;
         }
 
         protected override async Task PerformUpdate()
         {
             await PerformInsertOrUpdate(false);
-            string old = OldGatewayName, name = Name;
-            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is updated.", old, name));
+            string oldGatewayName = OldGatewayName, newGatewayName = Name;
+            Run.Background(() => PerformUpdateGateway(Id, "Unable to inform Mobile runtime that gateway {0} is updated.", oldGatewayName, newGatewayName));
 
             OldGatewayName = Name;
         }
 
-        protected async Task PerformUpdateGateway(Guid id, string errorMessage, string old, string newGateway)
+        protected async Task PerformUpdateGateway(Guid id, string errorMessage, string oldGatewayName, string newGatewayName)
         {
-            var outcome = await Invoker<MobileConfigurationService.IConfigurationService, MobileConfigurationService.ConfigurationServiceClient>.TryInvokeAllAsync(client => client.UpdateGatewayAsync(old, newGateway), new ModuleInformation(ModuleInfo.System, "Mobile", "", ""));
+            var outcome = await Invoker<MobileConfigurationService.IConfigurationService, MobileConfigurationService.ConfigurationServiceClient>.TryInvokeAllAsync(client => client.UpdateGatewayAsync(oldGatewayName, newGatewayName), new ModuleInformation(ModuleInfo.System, ModuleInfo.ModuleType, "", ""));
 
             if (!outcome.Succeeded)
             {

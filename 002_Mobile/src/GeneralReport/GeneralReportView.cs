@@ -116,14 +116,14 @@ namespace TELTATRA.Notifier.Mobile.Business.GeneralReport
         /// <param name="id">Parameter provides ID (PrimaryKey) for fetching instance</param>
         protected override async Task PerformFetch(Guid id)
         {
-            var fetchResultEnvelop = await Invoker<IReportingService, ReportingServiceClient>.TryInvokePreferredAsync(
+            var fetchResult = await Invoker<IReportingService, ReportingServiceClient>.TryInvokePreferredAsync(
                     client => client.FetchGeneralReportAsync(id),
                     new ModuleInformation(ModuleInfo.System)
                 );
 
-            if (fetchResultEnvelop.Succeeded && fetchResultEnvelop.Result != null)
+            if (fetchResult.Succeeded && fetchResult.Result != null)
             {
-                await This.DoLoadFromDto(fetchResultEnvelop.Result);
+                await This.DoLoadFromDto(fetchResult.Result);
             }
         }
 

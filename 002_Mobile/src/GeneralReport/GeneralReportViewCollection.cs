@@ -45,9 +45,9 @@ namespace TELTATRA.Notifier.Mobile.Business.GeneralReport
             throw new NotSupportedException("This method is currently not supported for remote objects.");
         }
 
-        private async System.Threading.Tasks.Task LoadDtos(IEnumerable<GeneralReportDto> linkDtos)
+        private async System.Threading.Tasks.Task LoadDtos(IEnumerable<GeneralReportDto> reportDtos)
         {
-            if (linkDtos == null)
+            if (reportDtos == null)
             {
                 return;
             }
@@ -57,9 +57,9 @@ namespace TELTATRA.Notifier.Mobile.Business.GeneralReport
             RaiseListChangedEvents = false;
             IsReadOnly = false;
 
-            foreach (var linkDto in linkDtos.Where(linkDto => linkDto != null))
+            foreach (var reportDto in reportDtos.Where(reportDto => reportDto != null))
             {
-                var outcome = await Win911ReadOnlyBase<GeneralReportView>.CreateFromDto(linkDto);
+                var outcome = await Win911ReadOnlyBase<GeneralReportView>.CreateFromDto(reportDto);
                 Add(outcome.ValidResult);
             }
 

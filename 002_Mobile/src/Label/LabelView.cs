@@ -13,7 +13,7 @@ using TELTATRA.BusinessCore.Resources;
 
 namespace TELTATRA.Dispatcher.Business.Label
 {
-	[global::System.Serializable]
+	[Serializable]
 	public class LabelView : Win911ReadOnlyBase<LabelView>, ILabel
 	{
 		#region Business Properties

@@ -21,63 +21,63 @@ namespace TELTATRA.Notifier.Mobile.Business.Role
 
         protected override async Task PerformFetch()
         {
-            var fetchResultEnvelop =
+            var fetchResult =
                 await
                 TELTATRA.BusinessCore.Discovery.Invoker<IDispatcherService, DispatcherServiceClient>.TryInvokePreferredAsync(
                     client => client.FetchAllRolesAsync(),
                     new ModuleInformation(ModuleInfo.System)
                 );
 
-            if (!fetchResultEnvelop.Succeeded || fetchResultEnvelop.Result == null)
+            if (!fetchResult.Succeeded || fetchResult.Result == null)
             {
                 Logger.Log(LogType.Error, 0, "Unable to fetch all roles");
                 return;
             }
 
             await LoadFromDTOs(
-                (from o in fetchResultEnvelop.Result
+                (from o in fetchResult.Result
                 select (object)o).ToArray()
             );
         }
 
         protected override async Task PerformFetch(IEnumerable<Guid> ids)
         {
-            var fetchResultEnvelop =
+            var fetchResult =
                 await
                 TELTATRA.BusinessCore.Discovery.Invoker<IDispatcherService, DispatcherServiceClient>.TryInvokePreferredAsync(
                     client => client.FetchRolesAsync(ids.ToArray()),
                     new ModuleInformation(ModuleInfo.System)
                 );
 
-            if (!fetchResultEnvelop.Succeeded || fetchResultEnvelop.Result == null)
+            if (!fetchResult.Succeeded || fetchResult.Result == null)
             {
                 Logger.Log(LogType.Error, 0, "Unable to fetch role");
                 return;
             }
 
             await LoadFromDTOs(
-                (from o in fetchResultEnvelop.Result
+                (from o in fetchResult.Result
                 select (object)o).ToArray()
             );
         }
 
         protected override async Task PerformFetch(PagedCriteria criteria)
         {
-            var fetchResultEnvelop =
+            var fetchResult =
                 await
                 TELTATRA.BusinessCore.Discovery.Invoker<IDispatcherService, DispatcherServiceClient>.TryInvokePreferredAsync(
                     client => client.FetchRolesPageAsync(criteria.Page, criteria.PageSize),
                     new ModuleInformation(ModuleInfo.System)
                 );
 
-            if (!fetchResultEnvelop.Succeeded || fetchResultEnvelop.Result == null)
+            if (!fetchResult.Succeeded || fetchResult.Result == null)
             {
                 Logger.Log(LogType.Error, 0, "Unable to fetch role");
                 return;
             }
 
             await LoadFromDTOs(
-                (from o in fetchResultEnvelop.Result
+                (from o in fetchResult.Result
                 select (object)o).ToArray()
             );
         }
